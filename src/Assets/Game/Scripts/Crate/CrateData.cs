@@ -1,0 +1,7 @@
+using UnityEngine;
+[CreateAssetMenu(fileName = "Crate Data", menuName = "Bluefield Games/Crate Data")]
+public class CrateData : ScriptableObject
+{
+    [Header("Mandatory")]
+    public GameObject cratePrefab;
+}

@@ -1,0 +1,34 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DelayedDestroy : MonoBehaviour
+{
+    [Header("Kalau false maka dijadikan set active false")]
+    public bool isDestroy;
+    public float duration;
+
+    private bool isCalled;
+    private void OnEnable()
+    {
+        if (!isCalled)
+        {
+            if (isDestroy)
+            {
+                Destroy(gameObject, duration);
+            }
+            else
+            {
+                StartCoroutine(delayCall());
+            }
+            isCalled = true;
+        }
+    }
+
+    IEnumerator delayCall()
+    {
+        yield return new WaitForSeconds(duration);
+        gameObject.SetActive(false);
+        isCalled = false;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class StringLanguageData
+{
+    [TextArea]
+    public string[] Language = new string[] { };
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class SatpamAreaDetectorScript : MonoBehaviour
+{
+    public SatpamScript satpam;
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if(satpam.currentState != SatpamState.Hired)
+        {
+            if(satpam.isWorkTime)
+            {
+                if(other.gameObject.CompareTag("Thief"))
+                {
+                    satpam.AddTargetBomber(other.transform);
+                }
+            }
+        }
+    }
+}

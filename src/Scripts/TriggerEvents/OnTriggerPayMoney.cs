@@ -95,7 +95,7 @@ public class OnTriggerPayMoney : TriggerEventBaseClass
         else
         {
             PopupTextData data = new PopupTextData(popupText, npcIcon.iconNPC);
-            _ = Singleton<PopupTextManager>.Instance.AddTextToQueue(data);
+            Singleton<PopupTextManager>.Instance.AddTextToQueue(data);
 
             Singleton<AudioManager>.Instance.PlaySFX("duck");
         }

@@ -1,4 +1,3 @@
-using User;
 using BuildSystem;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using CodeStage.AntiCheat.Storage;
 using UnityEngine.Networking;
 using System;
 using UnityEngine.Events;
-using DuloGames.UI;
 
 public class OfflineDataManager : Singleton<OfflineDataManager>
 {

@@ -82,7 +82,7 @@ public class MusisiSideQuestSceneInstance : BaseStorySceneInstance
             multiNPCCutsceneStuff.NPC.gameObject.SetActive(true);
         }
         SceneInstance<GameManager>.Instance.playerScript.PlayerInteractScript.ClearTriggerEvent();
-        SceneInstance<GameManager>.Instance.playerScript.SetPlayerCanMove(false, onlyPlayerDeath: false);
+        SceneInstance<GameManager>.Instance.playerScript.SetPlayerCanMove(false, true);
 
         Singleton<UIUtilityManager>.Instance.FadeTransition(() =>
         {
@@ -176,9 +176,9 @@ public class MusisiSideQuestSceneInstance : BaseStorySceneInstance
 
             SceneInstance<GameManager>.Instance.playerScript.PlayerInteractScript.ClearTriggerEvent();
 
-            SceneInstance<GameManager>.Instance.playerScript.SetPlayerCanMove(false, onlyPlayerDeath: false);
+            SceneInstance<GameManager>.Instance.playerScript.SetPlayerCanMove(false, true);
             SceneInstance<GameManager>.Instance.playerScript.TeleportPlayer(currCutscene.playerDonePos);
-            SceneInstance<GameManager>.Instance.playerScript.SetPlayerCanMove(true, onlyPlayerDeath: false);
+            SceneInstance<GameManager>.Instance.playerScript.SetPlayerCanMove(true, true);
 
             foreach (MultiNPCCutscenePos multiNPCCutsceneStuff in currCutscene.NPCPositions)
             {

@@ -1,4 +1,3 @@
-using Febucci.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using Febucci.UI;
 
 public class NPCQuestCanvasScript : NPCCanvasScript
 {

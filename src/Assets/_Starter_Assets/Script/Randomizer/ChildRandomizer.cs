@@ -1,4 +1,3 @@
-using Febucci.UI;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -1,0 +1,4 @@
+public enum AnimationType
+{
+    NONE, Alpha, LocalMovement, LocalRotate, Scale
+}

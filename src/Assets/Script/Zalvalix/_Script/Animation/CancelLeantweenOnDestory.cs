@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CancelLeantweenOnDestory : MonoBehaviour
+{
+    protected virtual void OnDestroy()
+    {
+        LeanTween.cancel(gameObject);
+    }
+}

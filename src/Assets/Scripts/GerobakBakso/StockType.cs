@@ -1,0 +1,4 @@
+public enum StockType
+{
+    Bakso, Bumbu, MieBihun, Cabai, Sayur, Gas
+}

@@ -1,0 +1,4 @@
+public enum ThiefGerobakState
+{
+    WalkToTarget, WalkMuterMuter, Exit
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SteamDLCItemChecker : MonoBehaviour
+{
+    public uint dlcAppID;
+
+    public bool isPurchased()
+    {
+        return Steamworks.SteamApps.BIsDlcInstalled(dlcAppID);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TimeOutForcer : SceneInstance<TimeOutForcer>
+{
+    public float counter;
+}

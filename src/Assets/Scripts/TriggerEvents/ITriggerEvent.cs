@@ -1,0 +1,4 @@
+public interface ITriggerEvent
+{
+    void Execute();
+}

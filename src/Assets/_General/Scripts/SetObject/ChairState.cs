@@ -1,0 +1,4 @@
+public enum ChairState
+{
+    Inactive, Standby, Reserved, InUse
+}

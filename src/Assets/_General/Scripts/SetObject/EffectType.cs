@@ -1,0 +1,4 @@
+public enum EffectType
+{
+    WaitingTime, EatingTime, Rating
+}

@@ -1,0 +1,4 @@
+public enum EquipmentEffectObjectType
+{
+    TempatBumbu, TempatSendok, Koran, Tissue
+}

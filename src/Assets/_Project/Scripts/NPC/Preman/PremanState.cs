@@ -1,0 +1,4 @@
+public enum PremanState
+{
+    Idle, WalkToIdle, WalkOut
+}

@@ -1,0 +1,4 @@
+public enum ColorType
+{
+    Skin, Hair, Custom
+}

@@ -1,0 +1,4 @@
+public enum KaryawanType
+{
+    Satpam, Musisi, RobotDrink
+}

@@ -1,0 +1,4 @@
+public enum TypeOfInteraction
+{
+    Purchase, Pickable, InteractItem
+}

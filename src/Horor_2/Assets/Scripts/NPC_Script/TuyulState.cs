@@ -1,0 +1,4 @@
+public enum TuyulState
+{
+    Inactive, WalkToTarget, Fixing, Exit
+}

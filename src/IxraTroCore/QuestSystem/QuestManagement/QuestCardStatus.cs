@@ -1,0 +1,4 @@
+public enum QuestCardStatus
+{
+    Invisible, Upcoming, Active, Inactive
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EntityEnumFlag : MonoBehaviour
+{
+    public EntityEnum EntityEnum;
+}

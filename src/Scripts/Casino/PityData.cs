@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PityData
+{
+    public int pityCount;
+    public RewardType rewardType;
+}

@@ -1,0 +1,4 @@
+public enum ShootingGamePanel
+{
+    Menu, Gameplay, Gameover
+}

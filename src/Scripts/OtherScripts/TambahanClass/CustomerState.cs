@@ -1,0 +1,4 @@
+public enum CustomerState
+{
+    WalkToChair, WalkGetBakso, Waiting, WalkBack, Eat, Exit
+}

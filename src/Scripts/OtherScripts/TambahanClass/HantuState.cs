@@ -1,0 +1,4 @@
+public enum HantuState
+{
+    MoveToTargetNPC, WalkToTarget, OnTarget
+}

@@ -1,0 +1,4 @@
+public enum ThiefState
+{
+    WalkToTarget, WalkToItem, Exit
+}

@@ -255,7 +255,7 @@ namespace UnityEngine
         {
             var frame = new Task(() => Frame(dt));
             frame.RunSynchronously(MainThreadScheduler.Instance);
-            if (frame.IsFaulted) throw frame.Exception.InnerException;
+            if (frame.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(frame.Exception.InnerException).Throw();
         }
 
         sealed class MainThreadScheduler : TaskScheduler

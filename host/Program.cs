@@ -1,0 +1,48 @@
+// The start: loads the first scene and runs the frame loop, driven by standard input a line at a time.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Program
+{
+    public const float FrameTime = 1f / 60f;
+
+    public static int Main(string[] args)
+    {
+        Engine.LogToConsole = true;
+        Scenes.Register();
+        Engine.LoadScene(args.Length > 0 ? args[0] : Scenes.First);
+        Engine.Step(FrameTime);
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            if (!Run(line)) Console.WriteLine("unknown command: " + line);
+        Engine.Quit();
+        return 0;
+    }
+
+    // One line of input: a key name holds that key for a frame, "click NAME" clicks a button, "wait SECONDS" runs the game.
+    public static bool Run(string line)
+    {
+        var parts = line.Trim().Split(' ', 2);
+        switch (parts[0])
+        {
+            case "":
+                return true;
+            case "click":
+                if (!Engine.Click(parts[1])) Console.WriteLine("no button to click: " + parts[1]);
+                Engine.Step(FrameTime);
+                return true;
+            case "wait":
+                Engine.Run(float.Parse(parts[1], CultureInfo.InvariantCulture), FrameTime);
+                return true;
+            case "scroll":
+                Engine.SetAxis("Mouse ScrollWheel", float.Parse(parts[1], CultureInfo.InvariantCulture));
+                Engine.Step(FrameTime);
+                return true;
+        }
+        if (!Enum.TryParse(parts[0], true, out KeyCode key)) return false;
+        Engine.Press(key);
+        Engine.Step(FrameTime);
+        return true;
+    }
+}

@@ -1,0 +1,20 @@
+// Issue 5: the start — main menu, Play, the game scene initializes; again after a restart with the save the first run left.
+using UnityEngine;
+using Xunit;
+
+public class StartTest : GameTest
+{
+    [Fact]
+    public void GameStartsWithoutSaveThenAgainWithIt()
+    {
+        StartGame();
+        Assert.Equal(Scenes.Game, Engine.ActiveScene);
+        Assert.Equal(0f, (float)Game.Money);
+
+        Game.Money = 1234f;
+        Restart();
+
+        Assert.Equal(1234f, (float)Game.Money);
+        Assert.Equal(1234f, (float)OfflineDataManager.Instance.money);
+    }
+}

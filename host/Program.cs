@@ -35,6 +35,21 @@ public static class Program
             case "wait":
                 Engine.Run(float.Parse(parts[1], CultureInfo.InvariantCulture), FrameTime);
                 return true;
+            case "hold": // "hold AXIS VALUE SECONDS": an axis held that long, e.g. "hold Vertical 1 2" walks forward 2 s
+                var hold = parts[1].Split(' ');
+                for (float t = 0f; t < float.Parse(hold[2], CultureInfo.InvariantCulture); t += FrameTime)
+                {
+                    Engine.SetAxis(hold[0], float.Parse(hold[1], CultureInfo.InvariantCulture));
+                    Engine.Step(FrameTime);
+                }
+                return true;
+            case "send": // "send OBJECT MESSAGE": a message to the named object, as an animation event sends it, e.g. "send PlayerCamera HitEvent"
+                var send = parts[1].Split(' ');
+                var receiver = GameObject.Find(send[0]);
+                if (receiver == null) Console.WriteLine("no object: " + send[0]);
+                else receiver.SendMessage(send[1]);
+                Engine.Step(FrameTime);
+                return true;
             case "scroll":
                 Engine.SetAxis("Mouse ScrollWheel", float.Parse(parts[1], CultureInfo.InvariantCulture));
                 Engine.Step(FrameTime);

@@ -74,7 +74,8 @@ public static partial class GameScene
             s.gerobakCapacityDatas.Add(Level("gerobakUnlock-1", 100f));
             s.gasCapacityDatas.Add(Level("gasUnlock-1", 100f));
             s.robotDrinkCapacityDatas.Add(Level("robotDrinkUnlock-1", 5f));
-            s.houseUpgradeDatas.Add(new HouseUpgradeData { itemID = "rumahUnlock-1" });
+            s.houseUpgradeDatas.Add(Level("rumahUnlock-1", 1f));
+            s.houseUpgradeItems = Kit.Make<UpgradeItemSystem>("HouseUpgradeItems", null);
             s.landUpgradeDatas.Add(new LandUpgradeData { itemID = "landUnlock-1" });
         });
         Kit.Make<SteamDLCChecker>("SteamDLCChecker", null);

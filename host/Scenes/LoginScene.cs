@@ -34,10 +34,10 @@ public static class LoginScene
         ui.emailLoginField = Kit.AddInput("EmailLogin", login);
         ui.passwordLoginField = Kit.AddInput("PasswordLogin", login);
         ui.confirmLoginText = Kit.AddText("LoginStatus", login);
-        Kit.AddButton("Login", login, ui.Login);
-        Kit.AddButton("GoogleSignIn", login, ui.GoogleSignIn);
-        Kit.AddButton("OpenRegister", login, () => { ui.registerPanel.SetActive(true); ui.loginPanel.SetActive(false); });
-        Kit.AddButton("OpenForgot", login, () => { ui.forgotPanel.SetActive(true); ui.ResetForgetMailInputField(); });
+        Label(Kit.AddButton("Login", login, ui.Login), "Log in", "Masuk");
+        Label(Kit.AddButton("GoogleSignIn", login, ui.GoogleSignIn), "Sign in with Google", "Masuk dengan Google");
+        Label(Kit.AddButton("OpenRegister", login, () => { ui.registerPanel.SetActive(true); ui.loginPanel.SetActive(false); }), "Register", "Daftar");
+        Label(Kit.AddButton("OpenForgot", login, () => { ui.forgotPanel.SetActive(true); ui.ResetForgetMailInputField(); }), "Forgot password?", "Lupa kata sandi?");
 
         var register = ui.registerPanel.transform;
         ui.emailRegisterField = Kit.AddInput("EmailRegister", register);
@@ -71,4 +71,7 @@ public static class LoginScene
         lang.languageEN = Kit.Ui("LanguageEN", lang.transform);
         Kit.AddButton("Language", lang.transform, lang.ToggleLanguage);
     }
+
+    // A button's bilingual caption.
+    public static void Label(UnityEngine.UI.Button button, string en, string id) => Kit.AddText("Label", button.transform, en, id);
 }

@@ -30,14 +30,16 @@ public static class MainMenuScene
             m.hapusData = Kit.Ui("DeleteSaveHolder", menuObj.transform);
         });
         var t = menuObj.transform;
-        Kit.AddButton("Play", t, menu.PlayGame);
-        Kit.AddButton("Settings", t, menu.OpenSettings);
-        Kit.Set(menu, "ExitButton", Kit.AddButton("Quit", t, menu.QuitGame).gameObject);
-        Kit.AddButton("DeleteSave", menu.hapusData.transform, () =>
+        LoginScene.Label(Kit.AddButton("Play", t, menu.PlayGame), "Play", "Main");
+        LoginScene.Label(Kit.AddButton("Settings", t, menu.OpenSettings), "Settings", "Pengaturan");
+        var quit = Kit.AddButton("Quit", t, menu.QuitGame);
+        LoginScene.Label(quit, "Quit", "Keluar");
+        Kit.Set(menu, "ExitButton", quit.gameObject);
+        LoginScene.Label(Kit.AddButton("DeleteSave", menu.hapusData.transform, () =>
         {
             confirm.gameObject.SetActive(true);
             menu.OpenMenu();
-        });
+        }), "Delete save", "Hapus data");
         Kit.AddButton("ConfirmDelete", confirm.transform, () =>
         {
             menu.ConfirmDeleteData();
@@ -78,6 +80,7 @@ public static class MainMenuScene
         Kit.Make<PopupTextManager>("PopupTextManager", null, p =>
         {
             p.popupTextParent = Kit.Ui("Popups", p.transform).transform;
+            Kit.Set(p, "_backgroundSprites", new[] { Kit.Sprite("RedBackground") });
             Kit.Set(p, "_prePopupTextPrefab", new List<BasePopupTextPrefab>
             {
                 PopupPrefab(PopupTextManager.TOP_POP_UP), PopupPrefab(PopupTextManager.LEFT_POP_UP)
@@ -90,7 +93,7 @@ public static class MainMenuScene
     static MovePopupTextPrefab PopupPrefab(string name)
     {
         var go = Kit.Prefab(name);
-        go.AddComponent<RectTransform>();
+        go.AddComponent<RectTransform>().anchoredPosition = new Vector2(0f, 200f);
         var popup = Kit.Add<MovePopupTextPrefab>(go, p =>
         {
             p.popupText = Kit.AddText("Text", go.transform, "", "");

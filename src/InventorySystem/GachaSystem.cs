@@ -91,8 +91,8 @@ public class GachaSystem : MonoBehaviour
         }
         if (SceneInstance<GameManager>.Instance.SpecialToken >= SpecialTokenPrice)
         {
+            SetGachaKeyText(++SceneInstance<GameManager>.Instance.GachaKey);
             SceneInstance<GameManager>.Instance.SpecialToken -= SpecialTokenPrice;
-            SceneInstance<GameManager>.Instance.GachaKey++;
             Singleton<AudioManager>.Instance.PlaySFX("cash");
         }
         else
@@ -114,7 +114,7 @@ public class GachaSystem : MonoBehaviour
         {
             isPlaying = true;
             PlayAnimation();
-            SceneInstance<GameManager>.Instance.GachaKey--;
+            SetGachaKeyText(--SceneInstance<GameManager>.Instance.GachaKey);
             Singleton<AudioManager>.Instance.PlaySFX("CasinoMedium");
         }
         else

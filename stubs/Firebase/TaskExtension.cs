@@ -9,12 +9,12 @@ namespace Firebase.Extensions
     {
         public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation)
         {
-            return task.ContinueWith(t => OnMainThread(() => continuation(t)), TaskScheduler.Default).Unwrap();
+            return task.ContinueWith(t => OnMainThread(() => continuation(t)), System.Threading.CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default).Unwrap();
         }
 
         public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
         {
-            return task.ContinueWith(t => OnMainThread(() => continuation(t)), TaskScheduler.Default).Unwrap();
+            return task.ContinueWith(t => OnMainThread(() => continuation(t)), System.Threading.CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default).Unwrap();
         }
 
         private static Task OnMainThread(Action action)

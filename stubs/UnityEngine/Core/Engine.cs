@@ -270,23 +270,21 @@ namespace UnityEngine
         {
             Time.Advance(dt);
             Time.fixedAccumulator += Time.deltaTime;
+            if (Time.fixedAccumulator >= Time.fixedDeltaTime) StartNewScripts();   // as Unity: Start before the first FixedUpdate and physics messages
             while (Time.fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
             {
                 Time.fixedAccumulator -= Time.fixedDeltaTime;
+                Time.inFixedStep = true;
                 Broadcast("FixedUpdate", mb => mb.started);
                 OnFixedStep?.Invoke(Time.fixedDeltaTime);
                 Coroutines.ResumeFixed();
+                Time.inFixedStep = false;
             }
             while (mainThread.TryDequeue(out var action))
             {
                 try { action(); } catch (Exception e) { Debug.LogException(e); }
             }
-            foreach (var mb in Running())
-                if (!mb.started && mb.awoken && mb.enabledCalled && !mb.destroyed)
-                {
-                    mb.started = true;
-                    CallMessage(mb, "Start", null);
-                }
+            StartNewScripts();
             Broadcast("Update", mb => mb.started);
             Coroutines.ResumeFrame();
             OnUpdate?.Invoke();
@@ -299,6 +297,16 @@ namespace UnityEngine
             }
             if (pendingScene != null) LoadPendingScene();
             Input.EndFrame();
+        }
+
+        static void StartNewScripts()
+        {
+            foreach (var mb in Running())
+                if (!mb.started && mb.awoken && mb.enabledCalled && !mb.destroyed)
+                {
+                    mb.started = true;
+                    CallMessage(mb, "Start", null);
+                }
         }
 
         public static void Run(float seconds, float dt = 1f / 60f)

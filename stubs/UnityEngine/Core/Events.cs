@@ -24,9 +24,11 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => listeners.Clear();
         public int GetPersistentEventCount() => 0;
 
+        // As Unity's InvokableCall: a listener whose target is a destroyed engine object is skipped.
         protected void Call(Action<Delegate> call)
         {
-            foreach (var d in listeners.ToArray()) call(d);
+            foreach (var d in listeners.ToArray())
+                if (!(d.Target is UnityEngine.Object target) || target != null) call(d);
         }
     }
 

@@ -10,7 +10,10 @@ namespace UnityEngine
         internal static float fixedAccumulator;
 
         public static float time { get; private set; }
-        public static float deltaTime { get; private set; }
+        // As in Unity, inside the fixed step (FixedUpdate, WaitForFixedUpdate) deltaTime is the fixed step.
+        public static float deltaTime { get => inFixedStep ? fixedDeltaTime : frameDeltaTime; private set => frameDeltaTime = value; }
+        static float frameDeltaTime;
+        internal static bool inFixedStep;
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
@@ -35,6 +38,7 @@ namespace UnityEngine
             scale = 1f;
             fixedAccumulator = time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             fixedDeltaTime = 0.02f;
+            inFixedStep = false;
             frameCount = 0;
         }
     }

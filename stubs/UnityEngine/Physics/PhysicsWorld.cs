@@ -59,13 +59,14 @@ namespace UnityEngine
                     if (v.y > 0f) continue;
 
                     var after = BoundsOf(rb, own);
-                    float ground = before.min.y >= -Eps ? 0f : float.NegativeInfinity;
+                    // A body sunk less than half into a surface is pushed out on top of it, as Unity depenetrates it.
+                    float ground = before.center.y >= -Eps ? 0f : float.NegativeInfinity;
                     if (rb.detectCollisions)
                         foreach (var other in colliders)
                         {
                             if (other.isTrigger || bodyOf[other] == rb || !Detects(bodyOf[other])) continue;
                             var ob = other.bounds;
-                            if (ob.max.y > before.min.y + Eps || ob.max.y <= ground) continue;
+                            if (ob.max.y > before.center.y || ob.max.y <= ground) continue;
                             if (ob.max.x < after.min.x || ob.min.x > after.max.x || ob.max.z < after.min.z || ob.min.z > after.max.z) continue;
                             ground = ob.max.y;
                         }

@@ -46,7 +46,24 @@ namespace UnityEngine
                 throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             object target = Create(type);
             Populate(Parse(json), target, type, 0);
+            FillMissing(target, type, 0);
             return target;
+        }
+
+        // A new object from Unity's serializer holds no null: a field the JSON lacks is "", an empty list or array, or a new object.
+        static void FillMissing(object target, Type type, int depth)
+        {
+            if (depth >= MaxDepth) return;
+            foreach (FieldInfo f in Fields(type))
+            {
+                Type t = f.FieldType, element = ElementType(t);
+                if (t.IsValueType || typeof(Object).IsAssignableFrom(t)) continue;
+                object value = f.GetValue(target);
+                if (value == null) f.SetValue(target, value = element == null ? Create(t) : t.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(t));
+                if (element == null && IsComposite(t)) FillMissing(value, t, depth + 1);
+                else if (element != null && !element.IsValueType && IsComposite(element))
+                    foreach (object item in (IEnumerable)value) if (item != null) FillMissing(item, element, depth + 1);
+            }
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)

@@ -40,7 +40,10 @@ namespace UnityEngine
             return true;
         }
 
-        static void SendClick(GameObject go)
+        // Handled inside the frame, as Unity's EventSystem does: continuations the handlers chain come back to the frame loop.
+        static void SendClick(GameObject go) => new System.Threading.Tasks.Task(() => SendClickInFrame(go)).RunSynchronously(MainThreadScheduler.Instance);
+
+        static void SendClickInFrame(GameObject go)
         {
             var data = new PointerEventData { button = PointerEventData.InputButton.Left };
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));

@@ -19,7 +19,8 @@ public class GachaData : CasinoItemData
 
     public void GetReward(int idx = -1)
     {
-        GetReward();
+        base.GetReward();
+        Instantiate(PickupablePrefabs[idx], SceneInstance<GameManager>.Instance.pickupSpawn.GetRandomSpawnPoint()).transform.parent = SceneInstance<GameManager>.Instance.pickableItemsParent;
     }
 
     public override CasinoType GetCasinoType()

@@ -278,7 +278,6 @@ public class GerobakSystem : MonoBehaviour
                 ActivateDeactivateSatuMangkok(true);
                 CheckShouldCook();
                 _customerOnQueue[_currBaksoReady - 1].CallCustomerAmbilBakso();
-                _customerOnQueue.RemoveAt(_currBaksoReady-1);
                 UpdateCustomerNumber();
             }
         }
@@ -482,6 +481,7 @@ public class GerobakSystem : MonoBehaviour
     {
         _currBaksoReady--;
         ActivateDeactivateSatuMangkok(false);
+        _customerOnQueue.Remove(cust);
     }
 
     private bool IsStockEnough()
@@ -635,7 +635,7 @@ public class GerobakSystem : MonoBehaviour
             stock.maxStock = value; 
         }
 
-        if (value >= 1000)
+        if (value >= 1000 && value < 3000)
         {
             currentGerobakTier = 1;
         }

@@ -26,8 +26,9 @@ public class StatsSceneInstance : SceneInstance<StatsSceneInstance>
     public List<StatsUpgradeData> gerobakCapacityDatas = new List<StatsUpgradeData>();
     public List<StatsUpgradeData> gasCapacityDatas = new List<StatsUpgradeData>();
 
-    [Header("House")]
-    public List<HouseUpgradeData> houseUpgradeDatas = new List<HouseUpgradeData>();
+    [Header("House (levels in order; their looks are in the UpgradeItemSystem)")]
+    public List<StatsUpgradeData> houseUpgradeDatas = new List<StatsUpgradeData>();
+    public UpgradeItemSystem houseUpgradeItems;
 
     [Header("Land")]
     public List<LandUpgradeData> landUpgradeDatas = new List<LandUpgradeData>();
@@ -42,7 +43,7 @@ public class StatsSceneInstance : SceneInstance<StatsSceneInstance>
     private StatsUpgradeData _currGerobakCapacity;
     private StatsUpgradeData _currGasCapacity;
     private StatsUpgradeData _currRobotDrinkCapacity;
-    private HouseUpgradeData _currHouse;
+    private StatsUpgradeData _currHouse;
     private readonly List<LandGroup> _unlockedLandGroups = new List<LandGroup>();
 
     #region Skills
@@ -193,28 +194,20 @@ public class StatsSceneInstance : SceneInstance<StatsSceneInstance>
     #endregion
 
     #region House
-    public HouseUpgradeData GetHouseUpgradeData(string itemID)
+    public StatsUpgradeData GetHouseUpgradeData(string itemID)
     {
         return houseUpgradeDatas.Find(x => x.itemID == itemID);
     }
 
-    public void UnlockHouseUpgrade(HouseUpgradeData data)
+    public void UnlockHouseUpgrade(StatsUpgradeData data)
     {
         if (!IsHigherLevel(houseUpgradeDatas, _currHouse, data)) return;
 
         // Every level up to this one, in order, so the house is built the same whatever the load order
         int fromIdx = _currHouse == null ? 0 : houseUpgradeDatas.IndexOf(_currHouse) + 1;
-        int toIdx = houseUpgradeDatas.IndexOf(data);
-        for (int i = fromIdx; i <= toIdx; i++)
+        for (int i = fromIdx; i <= houseUpgradeDatas.IndexOf(data); i++)
         {
-            foreach (GameObject obj in houseUpgradeDatas[i].objectsToDeactivate)
-            {
-                if (obj != null) obj.SetActive(false);
-            }
-            foreach (GameObject obj in houseUpgradeDatas[i].objectsToActivate)
-            {
-                if (obj != null) obj.SetActive(true);
-            }
+            houseUpgradeItems.UpgradeItem(houseUpgradeDatas[i].itemID, true);
         }
         _currHouse = data;
     }

@@ -664,6 +664,7 @@ public class OfflineDataManager : Singleton<OfflineDataManager>
             for (int i = 0; i < handObjectList.Count; i++)
             {
                 Hand_Object_Raw handObj = new Hand_Object_Raw();
+                if (handObjectList[i] == null) { data.handObjectList.Add(handObj); continue; }
                 handObj.objectID = handObjectList[i].objectID;
                 handObj.specialID = handObjectList[i].specialID;
                 handObj.specialFloat = handObjectList[i].specialFloat;
@@ -990,16 +991,6 @@ public class OfflineDataManager : Singleton<OfflineDataManager>
         {
             gerobakPaintID = rawData.gerobakPaintData.gerobakPaintID
         };
-
-        for (int i = 0; i < rawData.wallPaintDataList.Count; i++)
-        {
-            Wall_Paint_Data wallPaintData = new Wall_Paint_Data();
-            wallPaintData.wallID = rawData.wallPaintDataList[i].wallID;
-            wallPaintData.appliedColorPaintID = rawData.wallPaintDataList[i].appliedColorPaintID;
-            wallPaintData.appliedTexPaintID = rawData.wallPaintDataList[i].appliedTexPaintID;
-
-            wallPaintDataList.Add(wallPaintData);
-        }
 
         handObjectList = new List<Hand_Object>();
         for (int i = 0; i < rawData.handObjectList.Count; i++)

@@ -332,7 +332,7 @@ public class FirebaseManager : MonoBehaviour
                     ClearLoginFeilds();
                 }
 
-                if (CodeStage.AntiCheat.Storage.ObscuredPrefs.Get("Bakso3", "") == "")
+                if (CodeStage.AntiCheat.Storage.ObscuredPrefs.Get("BaksoPC", "") == "")
                 {
                     StartCoroutine(LoadUserData());
                 }
@@ -860,7 +860,7 @@ public class FirebaseManager : MonoBehaviour
             ClearLoginFeilds();
         }
 
-        if (CodeStage.AntiCheat.Storage.ObscuredPrefs.Get("Bakso3", "") == "")
+        if (CodeStage.AntiCheat.Storage.ObscuredPrefs.Get("BaksoPC", "") == "")
         {
             StartCoroutine(LoadUserData());
         }

@@ -234,7 +234,6 @@ public class CustomerNPCScript : MonoBehaviour
 
                     float waitTimeBonus = 0;
                     waitTimeBonus = _chair.GetWaitingTimeBonus();
-                    waitTimeBonus += _chair.GetWaitingTimeBonus();
 
                     if(SceneInstance<GameManager>.Instance.musisiScript.currentState == SatpamState.Idle) {
                         waitTimeBonus += SceneInstance<GameManager>.Instance.musisiScript.waitDurBonus;

@@ -168,10 +168,10 @@ public class NPCSpawnerScript : MonoBehaviour
         {
             //hantu
             hantuSpawnData.currSpawnPercentageChance += (hantuSpawnData.spawnChanceIncrementalAfterNotSleep * totalNotSleep);
-            hantuSpawnData.currSpawnDuration -= (hantuSpawnData.durationIncrementalAfterNotSleep * totalNotSleep);
+            hantuSpawnData.currSpawnDuration += (hantuSpawnData.durationIncrementalAfterNotSleep * totalNotSleep);
             //tuyul
             tuyulSpawnData.currSpawnPercentageChance += (tuyulSpawnData.spawnChanceIncrementalAfterNotSleep * totalNotSleep);
-            tuyulSpawnData.currSpawnDuration -= (tuyulSpawnData.durationIncrementalAfterNotSleep * totalNotSleep);
+            tuyulSpawnData.currSpawnDuration += (tuyulSpawnData.durationIncrementalAfterNotSleep * totalNotSleep);
             //hantu
             if (hantuSpawnData.currSpawnPercentageChance > hantuSpawnData.maxSpawnChanceIncreament) hantuSpawnData.currSpawnPercentageChance = hantuSpawnData.maxSpawnChanceIncreament;
             //tuyul

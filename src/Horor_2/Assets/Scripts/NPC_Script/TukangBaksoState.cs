@@ -1,4 +1,4 @@
 public enum TukangBaksoState
 {
-    Inactive, Idle, WalkAmbilGerobak, BawaGerobakWalkBack, WalkToIdle, AmbilGerobakPulang, JalanKeTempatGerobakRumah, JalanKePintuMasukRumah, JalanKeTempatTidur, Tidur, JalanKeluarRumah, AmbilGerobakDariRumah, JalanKerja, TakutAdaPocong, KaburAdaPocong
+    Inactive, Idle = Inactive, WalkAmbilGerobak, BawaGerobakWalkBack, WalkToIdle, AmbilGerobakPulang, JalanKeTempatGerobakRumah, JalanKePintuMasukRumah, JalanKeTempatTidur, Tidur, JalanKeluarRumah, AmbilGerobakDariRumah, JalanKerja, TakutAdaPocong, KaburAdaPocong
 }

@@ -2,8 +2,8 @@ public enum SatpamState
 {
     None = 0,
     NONE = None,
+    Hired = None,
     Idle,
-    Hired,
     Unpaid,
     RunToBomber,
     HitBomber,

@@ -143,6 +143,7 @@ public class RatingAppScript : MonoBehaviour
         }
 
         GameManager.Instance.onRatingChange.AddListener(CheckRating);
+        CheckRating(GameManager.Instance.Rating);
     }
 
     public void CheckRating(float val)
@@ -177,6 +178,7 @@ public class RatingAppScript : MonoBehaviour
         int j = i;
         for (; j < floorRating; j++)
         {
+            if (j >= (float)GameManager.Instance.Rating) _listStar[j].starFill.fillAmount = 0;
             _listStar[j].starBG.fillAmount = 1;
             _listStar[j].starBG.color = Color.grey;
             _listStar[j].starLock.SetActive(false);

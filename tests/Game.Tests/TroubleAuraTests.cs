@@ -9,7 +9,7 @@ public class TroubleAuraTests : TroubleTest
     {
         var aura = Place(item.Prefab, at).GetComponent<BaseItemAura>();
         Run(0.5f);
-        Face(aura.transform.position);
+        Face(aura.GetComponent<Collider>().bounds.center);
         Press(KeyCode.F);
         return aura;
     }
@@ -47,7 +47,7 @@ public class TroubleAuraTests : TroubleTest
         var radio = Place(GameScene.Radio.Prefab, at).GetComponent<RadioItemAura>();
         radio.ItemDuration = radio.duration - 1f;
         Run(0.5f);
-        Face(radio.transform.position);
+        Face(radio.GetComponent<Collider>().bounds.center);
         Press(KeyCode.F);
         Assert.True(radio.IsActive);
         Run(0.5f);
@@ -62,10 +62,10 @@ public class TroubleAuraTests : TroubleTest
 
         var battery = Place(GameScene.Battery.Prefab, at + new Vector3(1f, 0f, 0f));
         Run(0.5f);
-        Face(battery.transform.position);
+        Face(battery.GetComponent<Collider>().bounds.center);
         Press(KeyCode.E);
         Run(0.5f);
-        Face(radio.transform.position);
+        Face(radio.GetComponent<Collider>().bounds.center);
         Press(KeyCode.F);
         Assert.True(battery == null);
         Assert.Equal(radio.duration - 60f, radio.ItemDuration, 1);

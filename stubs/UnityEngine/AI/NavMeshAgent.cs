@@ -39,9 +39,8 @@ namespace UnityEngine.AI
         static void UpdateAll()
         {
             float dt = Time.deltaTime;
-            foreach (var go in Engine.LiveObjects)
-                foreach (var agent in go.GetComponents<NavMeshAgent>())
-                    agent.Walk(dt);
+            foreach (var agent in Engine.Components<NavMeshAgent>())
+                agent.Walk(dt);
         }
 
         void Walk(float dt)

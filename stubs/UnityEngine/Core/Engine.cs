@@ -45,15 +45,39 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<GameObject> LiveObjects => objects.Where(g => !g.destroyed && !g.IsAsset).ToArray();
+        // Snapshots of the scene's objects and components, rebuilt only after the hierarchy or a component list changed.
+        static int version;
+        static readonly Dictionary<Type, (int version, Array items)> snapshots = new Dictionary<Type, (int, Array)>();
+
+        internal static void HierarchyChanged() => version++;
+        internal static int Version => version;
+
+        internal static GameObject[] LiveObjects => Snapshot(() => objects.Where(g => !g.destroyed && !g.IsAsset).ToArray());
+
+        // Every live component of type T, active or not.
+        internal static T[] Components<T>() => Snapshot(() => LiveObjects.SelectMany(g => g.GetComponents<T>()).ToArray());
+
+        static T[] Snapshot<T>(Func<T[]> build)
+        {
+            if (snapshots.TryGetValue(typeof(T), out var s) && s.version == version) return (T[])s.items;
+            var items = build();
+            snapshots[typeof(T)] = (version, items);
+            return items;
+        }
 
         internal static void Register(GameObject go)
         {
             objects.Add(go);
             built?.Add(go);
+            HierarchyChanged();
         }
 
-        public static GameObject Prefab(string name) => new GameObject(name, true);
+        public static GameObject Prefab(string name)
+        {
+            var go = new GameObject(name, true);
+            HierarchyChanged();
+            return go;
+        }
 
         // ---------- scenes ----------
 
@@ -166,6 +190,7 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (obj.destroyed) return;
+            HierarchyChanged();
             switch (obj)
             {
                 case GameObject go:
@@ -176,6 +201,7 @@ namespace UnityEngine
                     }
                     go.transform.parent?.children.Remove(go.transform);
                     objects.RemoveAll(g => g.destroyed);
+                    HierarchyChanged();
                     break;
                 case Transform t:
                     DestroyNow(t.gameObject);
@@ -238,8 +264,7 @@ namespace UnityEngine
 
         // ---------- frame loop ----------
 
-        static IEnumerable<MonoBehaviour> Running() =>
-            LiveObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray());
+        static IEnumerable<MonoBehaviour> Running() => Components<MonoBehaviour>().Where(mb => mb.gameObject.activeInHierarchy);
 
         static void Broadcast(string message, Func<MonoBehaviour, bool> which)
         {

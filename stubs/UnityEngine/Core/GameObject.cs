@@ -52,6 +52,7 @@ namespace UnityEngine
         {
             c.go = this;
             components.Add(c);
+            Engine.HierarchyChanged();
         }
 
         internal void ReplaceTransform(Transform replacement)
@@ -62,6 +63,7 @@ namespace UnityEngine
             components[components.IndexOf(old)] = replacement;
             tr = replacement;
             old.destroyed = true;
+            Engine.HierarchyChanged();
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -82,7 +84,11 @@ namespace UnityEngine
             return c;
         }
 
-        internal void RemoveComponent(Component c) => components.Remove(c);
+        internal void RemoveComponent(Component c)
+        {
+            components.Remove(c);
+            Engine.HierarchyChanged();
+        }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));

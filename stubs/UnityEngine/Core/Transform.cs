@@ -56,6 +56,7 @@ namespace UnityEngine
             parentTransform?.children.Remove(this);
             parentTransform = p;
             p?.children.Add(this);
+            Engine.HierarchyChanged();
             if (worldPositionStays)
             {
                 position = pos;

@@ -70,12 +70,8 @@ namespace UnityEngine
         internal static List<Collider> LiveColliders()
         {
             var list = new List<Collider>();
-            foreach (var go in Engine.LiveObjects)
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (var c in go.GetComponents<Collider>())
-                    if (c.enabled) list.Add(c);
-            }
+            foreach (var c in Engine.Components<Collider>())
+                if (c.enabled && !c.destroyed && c.gameObject.activeInHierarchy) list.Add(c);
             return list;
         }
 

@@ -51,10 +51,8 @@ namespace UnityEngine
         static void Step(float dt)
         {
             var all = new List<Collider2D>();
-            foreach (var go in Engine.LiveObjects)
-                if (go.activeInHierarchy)
-                    foreach (var c in go.GetComponents<Collider2D>())
-                        if (c.enabled) all.Add(c);
+            foreach (var c in Engine.Components<Collider2D>())
+                if (c.enabled && !c.destroyed && c.gameObject.activeInHierarchy) all.Add(c);
 
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)

@@ -9,6 +9,7 @@ namespace UnityEngine
         const float Eps = 0.001f;
 
         static Dictionary<(int, int), Contact> contacts = new Dictionary<(int, int), Contact>();
+        static readonly Dictionary<Rigidbody, (Vector3 position, int version)> resting = new Dictionary<Rigidbody, (Vector3, int)>();
 
         readonly struct Contact
         {
@@ -22,7 +23,7 @@ namespace UnityEngine
         internal static void Init()
         {
             Engine.OnFixedStep += Step;
-            Engine.OnReset += () => contacts.Clear();
+            Engine.OnReset += () => { contacts.Clear(); resting.Clear(); };
         }
 
         static void Step(float dt)
@@ -36,12 +37,19 @@ namespace UnityEngine
 
         static void MoveBodies(List<Collider> colliders, Dictionary<Collider, Rigidbody> bodyOf, float dt)
         {
-            foreach (var go in Engine.LiveObjects)
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (var rb in go.GetComponents<Rigidbody>())
+            var ownOf = new Dictionary<Rigidbody, List<Collider>>();
+            foreach (var c in colliders)
+                if (!c.isTrigger && bodyOf[c] != null)
                 {
-                    if (rb.isKinematic) continue;
+                    if (!ownOf.TryGetValue(bodyOf[c], out var list)) ownOf[bodyOf[c]] = list = new List<Collider>();
+                    list.Add(c);
+                }
+            foreach (var rb in Engine.Components<Rigidbody>())
+            {
+                {
+                    if (rb.isKinematic || rb.destroyed || !rb.gameObject.activeInHierarchy) continue;
+                    // A body at rest sleeps until it is moved or pushed, or the scene changes under it.
+                    if (rb.velocity == Vector3.zero && resting.TryGetValue(rb, out var rest) && rest.version == Engine.Version && rest.position == rb.transform.position) continue;
                     var v = rb.velocity;
                     if (rb.useGravity) v += Physics.gravity * dt;
                     var f = rb.constraints;
@@ -51,9 +59,7 @@ namespace UnityEngine
                     rb.velocity = v;
                     if (v == Vector3.zero) continue;
 
-                    var own = new List<Collider>();
-                    foreach (var c in colliders)
-                        if (!c.isTrigger && bodyOf[c] == rb) own.Add(c);
+                    if (!ownOf.TryGetValue(rb, out var own)) own = new List<Collider>();
                     var before = BoundsOf(rb, own);
                     rb.transform.position += v * dt;
                     if (v.y > 0f) continue;
@@ -75,6 +81,7 @@ namespace UnityEngine
                         rb.transform.position += new Vector3(0f, ground - after.min.y, 0f);
                         rb.velocity = Vector3.zero;
                         rb.angularVelocity = Vector3.zero;
+                        resting[rb] = (rb.transform.position, Engine.Version);
                     }
                 }
             }
@@ -100,10 +107,16 @@ namespace UnityEngine
                 owners[i] = (Component)bodyOf[colliders[i]] ?? colliders[i].GetComponentInParent<CharacterController>();
             }
 
+            // Sweep along x: only colliders whose x extents meet can overlap.
+            var order = new int[colliders.Count];
+            for (int i = 0; i < order.Length; i++) order[i] = i;
+            System.Array.Sort(order, (p, q) => bounds[p].min.x.CompareTo(bounds[q].min.x));
+
             var now = new Dictionary<(int, int), Contact>();
-            for (int i = 0; i < colliders.Count; i++)
-                for (int j = i + 1; j < colliders.Count; j++)
+            for (int oi = 0; oi < order.Length; oi++)
+                for (int oj = oi + 1; oj < order.Length && bounds[order[oj]].min.x <= bounds[order[oi]].max.x + Eps; oj++)
                 {
+                    int i = order[oi], j = order[oj];
                     Collider a = colliders[i], b = colliders[j];
                     if (owners[i] == null && owners[j] == null) continue;
                     if (owners[i] != null && ReferenceEquals(owners[i], owners[j])) continue;

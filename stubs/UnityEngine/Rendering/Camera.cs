@@ -24,12 +24,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var go in Engine.LiveObjects)
-                {
-                    if (!go.activeInHierarchy || !go.CompareTag("MainCamera")) continue;
-                    var cam = go.GetComponent<Camera>();
-                    if (cam != null && cam.enabled) return cam;
-                }
+                foreach (var cam in Engine.Components<Camera>())
+                    if (!cam.destroyed && cam.enabled && cam.gameObject.activeInHierarchy && cam.CompareTag("MainCamera")) return cam;
                 return null;
             }
         }

@@ -10,6 +10,7 @@ public static class Program
     public static int Main(string[] args)
     {
         Engine.LogToConsole = true;
+        GameScene.WithStory = true;
         Scenes.Register();
         Engine.LoadScene(args.Length > 0 ? args[0] : Scenes.First);
         Engine.Step(FrameTime);

@@ -1,7 +1,7 @@
 // The start: quests and story — the quest list, the quest NPCs (the staff hired through their quests), the quest journal,
 // the dialogue window, the story chapters and side quests with their cutscenes and quest executions, the repeatable-request
-// NPC and the easter egg. The chapter-0/1 story is built inactive (StoryChapters): a fresh save would begin the tutorial,
-// which closes the cart and stops the clock for every other job; tests and BAKSO_STORY=1 switch it on.
+// NPC and the easter egg. The program plays the chapter-0/1 story (WithStory); tests build it inactive (StoryChapters), since a
+// fresh save would begin the tutorial, which closes the cart and stops the clock for every other job, and switch it on themselves.
 using System;
 using System.Collections.Generic;
 using BuildSystem;
@@ -22,6 +22,7 @@ public static partial class GameScene
     public static RobotSideQuestSceneInstance RobotStory { get; private set; }
     public static MusisiSideQuestSceneInstance MusisiStory { get; private set; }
     public static GameObject StoryChapters { get; private set; }
+    public static bool WithStory;
     public static StoryCh0SceneInstance Ch0 { get; private set; }
     public static StoryCh1SceneInstance Ch1 { get; private set; }
     public static NPCQuestScript Ch0Npc { get; private set; }
@@ -380,7 +381,7 @@ public static partial class GameScene
             };
         });
 
-        StoryChapters.SetActive(Environment.GetEnvironmentVariable("BAKSO_STORY") == "1");
+        StoryChapters.SetActive(WithStory);
     }
 
     static GameObject SceneItem(BuildItem item, Transform parent)

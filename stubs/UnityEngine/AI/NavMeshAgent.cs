@@ -32,7 +32,6 @@ namespace UnityEngine.AI
             return true;
         }
 
-#pragma warning disable CA2255
         [ModuleInitializer]
         internal static void Init() => Engine.OnUpdate += UpdateAll;
 

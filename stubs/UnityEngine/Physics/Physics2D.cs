@@ -40,7 +40,6 @@ namespace UnityEngine
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-#pragma warning disable CA2255
         [ModuleInitializer]
         internal static void Init()
         {

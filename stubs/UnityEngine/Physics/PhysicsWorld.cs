@@ -18,7 +18,6 @@ namespace UnityEngine
             public readonly bool Trigger;
         }
 
-#pragma warning disable CA2255
         [ModuleInitializer]
         internal static void Init()
         {

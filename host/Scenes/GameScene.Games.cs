@@ -26,10 +26,10 @@ public static partial class GameScene
 
     static partial void BuildGames()
     {
-        Doll = Prize("boneka", "Doll", "Boneka");
-        _lamp = Prize("lampu-hias", "Lamp", "Lampu Hias");
-        _radio = Prize("radio-tua", "Old Radio", "Radio Tua");
-        _trophy = Prize("piala", "Trophy", "Piala");
+        Doll = RegisteredItem("boneka", "Doll", "Boneka");
+        _lamp = RegisteredItem("lampu-hias", "Lamp", "Lampu Hias");
+        _radio = RegisteredItem("radio-tua", "Old Radio", "Radio Tua");
+        _trophy = RegisteredItem("piala", "Trophy", "Piala");
         GameManager.hardLimitGachaKey = 10;
 
         BuildSlot();
@@ -39,20 +39,6 @@ public static partial class GameScene
         BuildGacha();
         BuildCrates();
         BuildSearchBin();
-    }
-
-    static BuildItem Prize(string id, string en, string idName)
-    {
-        var item = Kit.Asset<BuildItem>(id, b =>
-        {
-            b.itemID = id;
-            b.itemNameEn = en;
-            b.itemNameId = idName;
-            b.UiPicture = Kit.Sprite(id);
-        });
-        item.Prefab = Pickable(id, "Pickable", item);
-        Data.buildItems.Add(item);
-        return item;
     }
 
     static SlotReward Reward(RewardEnum kind, RewardType tier, float rate, float value = 0f, BuildItem item = null) =>

@@ -18,11 +18,11 @@ public static partial class GameScene
         var icon = Kit.Asset<NPCIconData>("ClerkIcon", d => d.iconNPC = Kit.Sprite("Clerk"));
 
         // A box: bought online and at a vendor, worth half its price at the recycler.
-        var box = ShopBuildItem("kardus", "Box", "Kardus");
+        var box = RegisteredItem("kardus", "Box", "Kardus");
         var boxItem = ShopObject("shop-kardus", MoneyType.Lp, 2000f, box.Prefab);
         box.Prefab.GetComponent<PickablesScript>().Shopitem = boxItem;
         var vendorBox = ShopObject("vendor-kardus", MoneyType.Lp, 4000f, box.Prefab);
-        var lamp = ShopBuildItem("lampu-hias", "Party Lamp", "Lampu Hias");
+        var lamp = RegisteredItem("lampu-hias", "Party Lamp", "Lampu Hias");
 
         // The tablet shop: two tabs of cards.
         var shopBody = Kit.Ui("ShopTabs", Shop.transform).transform;
@@ -137,20 +137,6 @@ public static partial class GameScene
         ThrowArea("RecycleArea", market, new Vector3(0f, 0.5f, -10f), EntityEnum.RecycleArea);
         ThrowArea("TrashArea", market, new Vector3(5f, 0.5f, -10f), EntityEnum.TrashArea);
         ThrowArea("InstantDestroyArea", market, new Vector3(10f, 0.5f, -10f), EntityEnum.InstantDestroyArea);
-    }
-
-    static BuildItem ShopBuildItem(string id, string en, string idName)
-    {
-        var item = Kit.Asset<BuildItem>(id, b =>
-        {
-            b.itemID = id;
-            b.itemNameEn = en;
-            b.itemNameId = idName;
-            b.UiPicture = Kit.Sprite(id);
-            b.Prefab = Pickable(id, "Pickable", b);
-        });
-        Data.buildItems.Add(item);
-        return item;
     }
 
     static ShopItemObject ShopObject(string id, MoneyType type, float price, GameObject prefab) => Kit.Asset<ShopItemObject>(id, s =>

@@ -123,6 +123,14 @@ public static partial class GameScene
         b.Prefab = Pickable(id, "Pickable", b);
     });
 
+    // An item the DataManager knows, with a plain pickable prefab.
+    public static BuildItem RegisteredItem(string id, string en, string idName)
+    {
+        var item = Item(id, en, idName);
+        Data.buildItems.Add(item);
+        return item;
+    }
+
     // A pickable item the player can carry and place: on the Pickables layer, with a body and a collider.
     public static GameObject Pickable(string name, string tag, BuildItem item)
     {

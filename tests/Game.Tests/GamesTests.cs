@@ -87,6 +87,35 @@ public class GamesTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    static SlotReward[] Order(int column) =>
+        GameScene.Slot.slotIconColumnParent[column].GetComponentsInChildren<SlotIcon>().Select(i => i.itemData).ToArray();
+
+    [Fact]
+    public void ALosingSpinNeverStopsOnThreeEqualIcons()
+    {
+        StartGame();
+        UseMachine(GameScene.SlotMachine);
+        // Each reel is shuffled when the machine starts; while the last two are in the same order no draw can show
+        // three equal icons on a loss, so the player starts the game again.
+        while (Order(1).SequenceEqual(Order(2)))
+        {
+            Restart();
+            UseMachine(GameScene.SlotMachine);
+        }
+        Random.InitState(5);
+        var slot = GameScene.Slot;
+        slot.winningChance = -1f;
+        Game.Money = 100000f;
+
+        for (int spin = 0; spin < 40; spin++)
+        {
+            Spin(slot, "SlotPlay");
+            var reels = Enumerable.Range(0, 3).Select(i => OnReel(slot, i)).ToArray();
+            Assert.False(reels[0] == reels[1] && reels[1] == reels[2], "a losing spin stopped on three equal icons");
+        }
+        Assert.Equal(60000f, Money);
+    }
+
     [Fact]
     public void SlotMachineWithoutEnoughMoneyShowsThePopupAndTakesNothing()
     {

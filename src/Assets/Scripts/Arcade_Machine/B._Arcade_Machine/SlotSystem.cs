@@ -182,7 +182,7 @@ public class SlotSystem : GenericArcadeGame
             {
                 rewardIndex = UnityEngine.Random.Range(0, slotRewardsList.Length);
 
-                if (i == slotIconColumnParent.Length - 1 && temp == rewardIndex)
+                if (i == slotIconColumnParent.Length - 1 && slotIconList[i, rewardIndex].itemData == slotIconList[i - 1, (int)temp].itemData)
                     rewardIndex += 1;
             }
             else

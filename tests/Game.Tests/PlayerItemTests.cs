@@ -19,6 +19,18 @@ public abstract class PlayerTest : GameTest
         Run(0.1f);
     }
 
+    // Walks the player facing `yaw` for `seconds`, the forward axis held.
+    protected static void Walk(float yaw, float seconds)
+    {
+        GameScene.PlayerBody.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        for (float t = 0f; t < seconds; t += Frame)
+        {
+            Engine.SetAxis("Vertical", 1f);
+            Engine.Step(Frame);
+        }
+        Run(0.1f);
+    }
+
     protected static void PressAndWait(KeyCode key)
     {
         Press(key);
@@ -104,13 +116,15 @@ public class PlayerItemTests : PlayerTest
 
         PressAndWait(KeyCode.Alpha2);
         Assert.True(Item(1).activeSelf);
-        Stand(0, 180f, 0f);
+        // Thrown half turned and looking 35 degrees down it comes down on the player's own body; walked from under, it falls on.
+        Stand(0, 225f, 35f);
         Press(KeyCode.G);
         Run(1.5f);
+        Walk(225f, 1f);
         Assert.Null(Inventory.handItems[1]);
         Assert.Same(GameScene.PickableItems, Item(1).transform.parent);
-        Assert.True(Item(1).transform.position.z < GameScene.StoreroomStand.z - 2f && Item(1).transform.position.y < 0.01f,
-            "thrown to " + Item(1).transform.position);
+        var thrown = Item(1).GetComponent<Collider>().bounds;
+        Assert.True(thrown.center.z < GameScene.StoreroomStand.z - 0.5f && Mathf.Abs(thrown.min.y) < 0.01f, "thrown to " + thrown);
         Assert.Empty(Exceptions);
     }
 

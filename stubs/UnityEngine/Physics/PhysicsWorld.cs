@@ -9,7 +9,8 @@ namespace UnityEngine
         const float Eps = 0.001f;
 
         static Dictionary<(int, int), Contact> contacts = new Dictionary<(int, int), Contact>();
-        static readonly Dictionary<Rigidbody, (Vector3 position, int version)> resting = new Dictionary<Rigidbody, (Vector3, int)>();
+        // Where a body came to rest, and what it rests on (null: the ground plane) with that collider's bounds then.
+        static readonly Dictionary<Rigidbody, (Vector3 position, int version, Collider support, Bounds under)> resting = new Dictionary<Rigidbody, (Vector3, int, Collider, Bounds)>();
 
         readonly struct Contact
         {
@@ -47,8 +48,8 @@ namespace UnityEngine
             {
                 {
                     if (rb.isKinematic || rb.destroyed || !rb.gameObject.activeInHierarchy) continue;
-                    // A body at rest sleeps until it is moved or pushed, or the scene changes under it.
-                    if (rb.velocity == Vector3.zero && resting.TryGetValue(rb, out var rest) && rest.version == Engine.Version && rest.position == rb.transform.position) continue;
+                    // A body at rest sleeps until it is moved or pushed, or the scene changes under it, or what it rests on moves or goes.
+                    if (rb.velocity == Vector3.zero && resting.TryGetValue(rb, out var rest) && rest.version == Engine.Version && rest.position == rb.transform.position && StillUnder(rest.support, rest.under)) continue;
                     var v = rb.velocity;
                     if (rb.useGravity) v += Physics.gravity * dt;
                     var f = rb.constraints;
@@ -66,6 +67,7 @@ namespace UnityEngine
                     var after = BoundsOf(rb, own);
                     // A body sunk less than half into a surface is pushed out on top of it, as Unity depenetrates it.
                     float ground = before.center.y >= -Eps ? 0f : float.NegativeInfinity;
+                    Collider support = null;
                     if (rb.detectCollisions)
                         foreach (var other in colliders)
                         {
@@ -74,13 +76,14 @@ namespace UnityEngine
                             if (ob.max.y > before.center.y || ob.max.y <= ground) continue;
                             if (ob.max.x < after.min.x || ob.min.x > after.max.x || ob.max.z < after.min.z || ob.min.z > after.max.z) continue;
                             ground = ob.max.y;
+                            support = other;
                         }
                     if (after.min.y < ground)
                     {
                         rb.transform.position += new Vector3(0f, ground - after.min.y, 0f);
                         rb.velocity = Vector3.zero;
                         rb.angularVelocity = Vector3.zero;
-                        resting[rb] = (rb.transform.position, Engine.Version);
+                        resting[rb] = (rb.transform.position, Engine.Version, support, support is null ? default : support.bounds);
                     }
                 }
             }
@@ -93,6 +96,10 @@ namespace UnityEngine
             for (int i = 1; i < own.Count; i++) b.Encapsulate(own[i].bounds);
             return b;
         }
+
+        // Unity wakes a body whose contact goes: the collider it rests on must be live where it was.
+        static bool StillUnder(Collider support, Bounds under) =>
+            support is null || (support != null && support.enabled && support.gameObject.activeInHierarchy && support.bounds == under);
 
         static bool Detects(Rigidbody body) => body == null || body.detectCollisions;
 

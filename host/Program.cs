@@ -51,6 +51,12 @@ public static class Program
                 else receiver.SendMessage(send[1]);
                 Engine.Step(FrameTime);
                 return true;
+            case "look": // "look DX DY": the mouse moves for a frame, turning the view DX degrees right and DY degrees down (sensitivity 1)
+                var look = parts[1].Split(' ');
+                Engine.SetAxis("Mouse X", float.Parse(look[0], CultureInfo.InvariantCulture));
+                Engine.SetAxis("Mouse Y", -float.Parse(look[1], CultureInfo.InvariantCulture));
+                Engine.Step(FrameTime);
+                return true;
             case "scroll":
                 Engine.SetAxis("Mouse ScrollWheel", float.Parse(parts[1], CultureInfo.InvariantCulture));
                 Engine.Step(FrameTime);

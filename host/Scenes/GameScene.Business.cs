@@ -19,6 +19,7 @@ public static partial class GameScene
     public static BuildItem TableItem { get; private set; }
     public static BuildItem IceTea { get; private set; }
     public static BuildItem GasTank { get; private set; }
+    public static BuildItem[] StockCrates { get; private set; }
     public static UIGerobakStockSystem StockApp { get; private set; }
     public static RatingAppScript RatingApp { get; private set; }
     public static TimeDisplay Clock { get; private set; }
@@ -77,7 +78,7 @@ public static partial class GameScene
         Stats.gerobakCapacityDatas.Add(Level("gerobakUnlock-3", 3000f));
     }
 
-    // ---------- what the player hands over: drinks (customers, robot), batteries (robot), gas (cart) ----------
+    // ---------- what the player hands over: drinks (customers, robot), batteries (robot), gas and stock (cart) ----------
 
     static void BuildDrinks()
     {
@@ -85,6 +86,13 @@ public static partial class GameScene
             go.GetComponent<PickablesScript>().Shopitem = Kit.Asset<ShopItemObject>("ShopEsTeh", s => Kit.Set(s, "_price", 2000f)));
         GasTank = Giveable("tabung-gas", "Gas Tank", "Tabung Gas", EntityEnum.GiveableItem, go =>
             Kit.Add<PickableStockScript>(go, p => { p.type = StockType.Gas; p.amount = 30f; }));
+        StockCrates = new[]
+        {
+            Giveable("stok-bakso", "Meatballs", "Bakso", EntityEnum.GiveableItem, go =>
+                Kit.Add<PickableStockScript>(go, p => { p.type = StockType.Bakso; p.amount = 20f; })),
+            Giveable("stok-mie-bihun", "Noodles", "Mie Bihun", EntityEnum.GiveableItem, go =>
+                Kit.Add<PickableStockScript>(go, p => { p.type = StockType.MieBihun; p.amount = 20f; })),
+        };
 
         // The cart takes stock and gas handed to it (GenericGiveItemScript → PutSock), as its tier model is wired.
         foreach (var tier in Cart.gerobakTierGameobjects)
@@ -94,7 +102,7 @@ public static partial class GameScene
             {
                 g.interactionNameEn = "Put %item% in the cart";
                 g.interactionNameId = "Masukkan %item% ke gerobak";
-                g.buildItems = new[] { GasTank };
+                g.buildItems = new[] { GasTank, StockCrates[0], StockCrates[1] };
                 g.WhenGiveItem.AddListener(Cart.PutSock);
             });
         }

@@ -360,8 +360,9 @@ public static partial class GameScene
                 new NPCQuestIdlePosition { questID = "story0-3", idlePos = Spot("Story0-3Idle", at + new Vector3(-3f, 0f, 3f)) },
                 new NPCQuestIdlePosition { questID = "story0-4", idlePos = Spot("Story0-4Idle", at + new Vector3(0f, 0f, 6f)) },
             };
-            s.stockBahans = new[] { SceneItem(Data.buildItems[0], root) };
-            s.kursis = new[] { SceneItem(Data.buildItems[1], root) };
+            // story0-2: the first stock, beside the cart; story0-3: two chairs by the cart that call the first customers.
+            s.stockBahans = new[] { SceneItem(StockCrates[0], root, new Vector3(-2f, 0f, 0f)), SceneItem(StockCrates[1], root, new Vector3(-3f, 0f, 0f)) };
+            s.kursis = new[] { SceneItem(ChairItem, root, ByTheCart), SceneItem(ChairItem, root, ByTheCart + new Vector3(2f, 0f, 0f)) };
             s.story07Items = new[] { SceneItem(Data.buildItems[2], root) };
             s.canvasQuest3 = Kit.FillUi(Kit.Add<NPCQuestCanvasScript>(Kit.Ui("CanvasQuest3", Cart.transform)));
             s.canvasQuest3.icon = new[] { Kit.AddImage("QuestIcon", s.canvasQuest3.transform) };
@@ -384,9 +385,10 @@ public static partial class GameScene
         StoryChapters.SetActive(WithStory);
     }
 
-    static GameObject SceneItem(BuildItem item, Transform parent)
+    static GameObject SceneItem(BuildItem item, Transform parent, Vector3? at = null)
     {
         var go = UnityEngine.Object.Instantiate(item.Prefab, parent);
+        if (at != null) go.transform.position = at.Value;
         go.name = item.Prefab.name;
         return go;
     }

@@ -154,7 +154,7 @@ public static partial class GameScene
     {
         PlayerBody = Kit.Obj("Player", null, new Vector3(0f, 0f, -3f));
         PlayerBody.tag = "Player";
-        PlayerBody.AddComponent<CharacterController>();
+        PlayerBody.AddComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);   // the capsule stands on the ground, the camera inside it
         PlayerBody.AddComponent<FirstPersonController>();
         PlayerBody.AddComponent<StarterAssetsInputs>();
         var interact = PlayerBody.AddComponent<PlayerInteractScript>();
@@ -167,6 +167,7 @@ public static partial class GameScene
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
         var follow = Kit.Make<CinemachineVirtualCamera>("PlayerFollowCamera", null);
+        PlayerBody.GetComponent<FirstPersonController>().CinemachineCameraTarget = cam;
         cam.AddComponent<ObjectPlacer>();
         var hands = Kit.Make<Animator>("Hands", cam.transform);
         var held = Kit.Obj("HeldItem", cam.transform, new Vector3(0.3f, -0.3f, 0.6f)).transform;

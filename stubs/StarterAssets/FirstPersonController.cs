@@ -1,4 +1,5 @@
-// Working replacement for Unity Starter Assets: the first-person controller (walks the player by its inputs through the CharacterController).
+// Working replacement for Unity Starter Assets: the first-person controller (walks the player by its inputs through the
+// CharacterController; the look input turns the body and pitches the camera target).
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -13,6 +14,9 @@ namespace StarterAssets
         public float RotationSpeed = 1.0f;
         public float JumpHeight = 1.2f;
         public bool IsCrouching;
+        public GameObject CinemachineCameraTarget;
+        public float TopClamp = 90f;
+        public float BottomClamp = -90f;
 
         // The game's own addition: the rotation speed follows the camera sensitivity kept by its OfflineDataManager (game assembly).
         public void SetRotationSpeedBasedOnSave()
@@ -38,6 +42,17 @@ namespace StarterAssets
             var controller = GetComponent<CharacterController>();
             if (controller != null) controller.Move(motion);
             else transform.position += motion;
+        }
+
+        void LateUpdate()
+        {
+            var input = GetComponent<StarterAssetsInputs>();
+            if (input == null || input.look.sqrMagnitude < 0.01f || CinemachineCameraTarget == null) return;
+            float pitch = CinemachineCameraTarget.transform.localEulerAngles.x;
+            if (pitch > 180f) pitch -= 360f;
+            pitch = Mathf.Clamp(pitch + input.look.y * RotationSpeed, BottomClamp, TopClamp);
+            CinemachineCameraTarget.transform.localRotation = Quaternion.Euler(pitch, 0f, 0f);
+            transform.Rotate(Vector3.up * (input.look.x * RotationSpeed));
         }
     }
 }

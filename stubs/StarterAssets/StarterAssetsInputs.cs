@@ -1,4 +1,5 @@
-// Working replacement for Unity Starter Assets: the player's input values (move follows the Horizontal/Vertical axes).
+// Working replacement for Unity Starter Assets: the player's input values (move follows the Horizontal/Vertical axes,
+// look the mouse's Mouse X/Mouse Y while the cursor is locked; mouse up looks up).
 using UnityEngine;
 
 namespace StarterAssets
@@ -16,6 +17,7 @@ namespace StarterAssets
         void Update()
         {
             move = new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
+            if (cursorInputForLook) look = new Vector2(Input.GetAxis("Mouse X"), -Input.GetAxis("Mouse Y"));
         }
     }
 }

@@ -28,6 +28,18 @@ public class StoryTests : QuestTest
         Assert.True(Refs.crosshair.activeSelf);
     }
 
+    // Stands at `from` and moves the mouse until looking at `at`.
+    static void Aim(Vector3 from, Vector3 at)
+    {
+        Body.position = from;
+        Run(0.1f);
+        var d = at - GameScene.Player.transform.position;
+        float pitch = -Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
+        Engine.SetAxis("Mouse X", Mathf.DeltaAngle(Body.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg));
+        Engine.SetAxis("Mouse Y", Mathf.DeltaAngle(0f, GameScene.Player.transform.localEulerAngles.x) - pitch);
+        Run(0.1f);
+    }
+
     static void Skip()
     {
         Press(KeyCode.F);
@@ -130,9 +142,19 @@ public class StoryTests : QuestTest
         FadeIn(ch0.startingQuestMultiNPCCutscenes[0]);
         Skip();
         FadeOut(ch0.startingQuestMultiNPCCutscenes[0]);
-        Assert.True(ch0.stockBahans[0].activeSelf);
-        Game.gerobak.StockMasuk(StockType.Bakso, 1f);
+        foreach (var stock in ch0.stockBahans)                    // picked up beside the cart (E) and handed to it (F)
+        {
+            Assert.True(stock.activeSelf);
+            Aim(stock.transform.position + new Vector3(0f, 0f, -1.5f), stock.transform.position + Vector3.up * 0.2f);
+            Press(KeyCode.E);
+            Run(0.5f);
+            Aim(new Vector3(-1f, 0f, 0f), Game.gerobak.transform.position + Vector3.up * 1.2f);
+            Press(KeyCode.F);
+            Run(0.3f);
+        }
         Assert.True(Quests.IsQuestComplete("story0-2"));
+        Assert.Equal(20f, Game.gerobak.baksoStocks.Single(s => s.type == StockType.Bakso).currStockAmount);
+        Assert.Equal(20f, Game.gerobak.baksoStocks.Single(s => s.type == StockType.MieBihun).currStockAmount);
         Talk(npc, Vector3.back);
         Engine.RunUntil(() => npc.interactionTrigger.activeSelf, 10f, Frame);
         Assert.Equal(ch0.tukangBaksoIdlePos[1].idlePos.position, npc.transform.position);
@@ -142,8 +164,10 @@ public class StoryTests : QuestTest
         Skip();
         FadeOut(ch0.startingQuestMultiNPCCutscenes[1]);
         Assert.True(Game.gerobak.isOpen && ch0.kursis[0].activeSelf && ch0.canvasQuest3.gameObject.activeSelf);
-        for (int i = 0; i < 2; i++) Game.npcSpawner.onCustomerPay.Invoke(new CustomerNPCScript.CustomerPayAndRatingPayload(null, 1f, MoneyType.Lp, 10f));
+        float before = Game.Money;
+        Engine.RunUntil(() => Quests.IsQuestComplete("story0-3"), 180f, Frame);   // the chairs call customers, who are served and pay
         Assert.True(Quests.IsQuestComplete("story0-3"));
+        Assert.True(Game.Money > before);
         Assert.False(Game.gerobak.isOpen);
         Talk(npc, Vector3.back);
         Engine.RunUntil(() => npc.interactionTrigger.activeSelf, 10f, Frame);
@@ -199,6 +223,7 @@ public class StoryTests : QuestTest
         Assert.True(Quests.IsQuestComplete("Story1-1"));
         Talk(bayu, Vector3.back);                                 // hand in without cutscene: finishQuest shows the part-complete screen
         Assert.True(Refs.partCompleteScreen.activeSelf);
+        Assert.True(GameScene.Ch1Marker.activeSelf);              // and its persistentAfterFinishExecution runs at once
         Assert.Equal("Story1-2", ch1.currQuestID);
         Run(4f);
         Assert.False(Refs.partCompleteScreen.activeSelf);

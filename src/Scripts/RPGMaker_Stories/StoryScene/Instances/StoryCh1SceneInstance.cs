@@ -122,6 +122,7 @@ public class StoryCh1SceneInstance : BaseStorySceneInstance
         {
             var quest = questExecutions.Find(x => x.questID == cutsceneID);
             quest.finishQuest.Executes(storyID, cutsceneID);
+            quest.persistentAfterFinishExecution.Executes(storyID, cutsceneID);
 
             base.StartEndingCutscene(cutsceneID);
         }

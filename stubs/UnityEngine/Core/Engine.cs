@@ -274,10 +274,17 @@ namespace UnityEngine
 
         public static void RunOnMainThread(Action action) => mainThread.Enqueue(action);
 
+        static readonly System.Diagnostics.Stopwatch frameClock = System.Diagnostics.Stopwatch.StartNew();
+
         // The frame runs as a task on the main-thread scheduler, so continuations the scripts chain with ContinueWith
         // (which take TaskScheduler.Current) come back to the frame loop instead of running on another thread.
+        // Frames run as fast as they can, but while a web request is on the network a frame waits out its real duration,
+        // as in Unity, so game time does not run ahead of the answer (nor of the scripts' timeouts).
         public static void Step(float dt = 1f / 60f)
         {
+            while (System.Threading.Volatile.Read(ref webRequestsInFlight) > 0 && frameClock.Elapsed.TotalSeconds < dt)
+                System.Threading.Thread.Sleep(1);
+            frameClock.Restart();
             var frame = new Task(() => Frame(dt));
             frame.RunSynchronously(MainThreadScheduler.Instance);
             if (frame.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(frame.Exception.InnerException).Throw();

@@ -11,6 +11,9 @@ namespace UnityEngine
         static string webRedirect;
         static bool webRedirectRead;
 
+        // Requests on the network now; while there are any, a frame takes its real time (Step).
+        internal static int webRequestsInFlight;
+
         // Base URL that every http/https request is sent to (path and query kept); null means offline.
         public static string WebRedirect
         {
@@ -70,6 +73,7 @@ namespace UnityEngine.Networking
             else
             {
                 cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
+                Interlocked.Increment(ref Engine.webRequestsInFlight);
                 Task.Run(() => Fetch(target, cancel.Token));
             }
             return operation;
@@ -114,6 +118,7 @@ namespace UnityEngine.Networking
                 err = "Cannot connect to destination host";
             }
             Engine.RunOnMainThread(() => Finish(r, err, code, body));
+            Interlocked.Decrement(ref Engine.webRequestsInFlight);
         }
 
         void Finish(Result r, string err, long code, byte[] body)

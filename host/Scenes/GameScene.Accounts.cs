@@ -12,7 +12,7 @@ public static partial class GameScene
         Punisher = Kit.Make<Punisher>("Punisher", null, p =>
         {
             p.maxNormalMoney = 999999999f;
-            p.maxNormalStockAmount = 1000f;
+            p.maxNormalStockAmount = 5000f;   // above what play reaches: the tier-3 cart's 3000, plus the last restock
             p.intervalCheck = 10f;
             p.bannedPopUp = Kit.Ui("BannedPopUp", Canvas, false);
         });

@@ -177,7 +177,7 @@ public static partial class GameScene
         Data.buildItems.Add(b);
     });
 
-    // ---------- customers: two types the spawner picks by rating and hour ----------
+    // ---------- customers: two types the spawner picks by rating and hour; now and then one runs off without paying ----------
 
     static void BuildCustomers()
     {
@@ -187,12 +187,12 @@ public static partial class GameScene
         Spawner.custRatingGreatThreshold = 0.01f;
         Spawner.customerPrefabs = new[]
         {
-            CustomerType("Student", 0f, true, Vector2.zero, new[] { menu1, menu2 }, Customer("Pelajar", menu1)),
-            CustomerType("Office worker", 2f, false, new Vector2(17f, 23f), new[] { menu2 }, Customer("Pekerja", menu1)),
+            CustomerType("Student", 0f, true, Vector2.zero, new[] { menu1, menu2 }, Customer("Pelajar", menu1), 10f),
+            CustomerType("Office worker", 2f, false, new Vector2(17f, 23f), new[] { menu2 }, Customer("Pekerja", menu1), 5f),
         };
     }
 
-    static RatingBasedCustomer CustomerType(string name, float minRating, bool allTheTime, Vector2 hours, MenuMakananData[] menus, GameObject prefab)
+    static RatingBasedCustomer CustomerType(string name, float minRating, bool allTheTime, Vector2 hours, MenuMakananData[] menus, GameObject prefab, float kaburChance)
     {
         var type = new RatingBasedCustomer
         {
@@ -200,6 +200,7 @@ public static partial class GameScene
             customerPrefab = new[] { prefab },
             menus = menus,
             kaburMoveSpeed = 5f,
+            kaburChance = kaburChance,
             ratingDown = new[] { 0.05f },
             ratingUp = new[] { 0.01f },
             spawnTime = hours,

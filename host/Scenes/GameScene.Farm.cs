@@ -1,6 +1,6 @@
 // The start: the farm in the game scene — the plots of the first land level and of a second one, hidden until their
 // level is unlocked (StatsSceneInstance.UnlockLandUpgrade; "landUnlock-1" at every load), the seeds, the watering can and
-// the crops, and a shelf with seeds and cans by the plots.
+// the crops, and a shelf by the plots with seeds and cans laid out for a new game.
 using BuildSystem;
 using UnityEngine;
 
@@ -38,8 +38,7 @@ public static partial class GameScene
         var shelf = Kit.Obj("SeedShelf", farm, new Vector3(-4f, 0.5f, 0f));
         Kit.Add<BoxCollider>(shelf, b => b.size = new Vector3(1f, 1f, 5f));
         var stock = new[] { ChiliSeed, TomatoSeed, WateringCan, WateringCan, WateringCan };
-        for (int i = 0; i < stock.Length; i++)
-            Object.Instantiate(stock[i].Prefab, shelf.transform).transform.localPosition = new Vector3(0f, 1f, i - 2f);
+        for (int i = 0; i < stock.Length; i++) LayOut(stock[i], shelf.transform.position + new Vector3(0f, 1f, i - 2f));
 
         Stats.landUpgradeDatas.Find(l => l.itemID == "landUnlock-1").landGroups = new[] { FarmLand };
         Stats.landUpgradeDatas.Add(new LandUpgradeData { itemID = "landUnlock-2", landGroups = new[] { FarmLand2 } });

@@ -27,7 +27,7 @@ public static partial class GameScene
     static partial void BuildGames()
     {
         Doll = RegisteredItem("boneka", "Doll", "Boneka");
-        _lamp = RegisteredItem("lampu-hias", "Lamp", "Lampu Hias");
+        _lamp = Data.GetBuildItemPrefab("lampu-hias");
         _radio = RegisteredItem("radio-tua", "Old Radio", "Radio Tua");
         _trophy = RegisteredItem("piala", "Trophy", "Piala");
         GameManager.hardLimitGachaKey = 10;
@@ -376,22 +376,25 @@ public static partial class GameScene
         Crates.transform.localPosition = new Vector3(30f, 0f, 30f);
         Kit.Obj("CrateDrop", Crates.transform, new Vector3(0f, 12f, 0f));
 
-        var bomb = Kit.Obj("Bomb", World, new Vector3(31.5f, 0f, 30f));
-        bomb.tag = "PickableInteractable";
-        bomb.AddComponent<Rigidbody>();
-        Kit.Add<PickablesScript>(bomb, p => p.itemToPlace = Kit.Asset<BuildItem>("bomb", b =>
+        // The bomb by the drop point, laid out for a new game; once used it is gone for good.
+        var bombItem = Kit.Asset<BuildItem>("bomb", b =>
         {
             b.itemID = "bomb";
             b.itemNameEn = "Bomb";
             b.itemNameId = "Bom";
             b.UiPicture = Kit.Sprite("bomb");
-        }));
+        });
+        var bomb = bombItem.Prefab = Kit.Prefab("Bomb");
+        Data.buildItems.Add(bombItem);
+        bomb.tag = "PickableInteractable";
+        bomb.AddComponent<Rigidbody>();
+        Kit.Add<PickablesScript>(bomb, p => p.itemToPlace = bombItem);
         Kit.Add<BoxCollider>(bomb, b =>
         {
             b.center = new Vector3(0f, 1f, 0f);
             b.size = new Vector3(0.6f, 2f, 0.6f);
         });
-        Bomb = Kit.Add<BombScript>(bomb, b =>
+        Kit.Add<BombScript>(bomb, b =>
         {
             b.interactionNameEn = "Light the bomb";
             b.interactionNameId = "Nyalakan bom";
@@ -401,6 +404,7 @@ public static partial class GameScene
             b.explosionEffect = Kit.Prefab("BombExplosion");
             b.fireEffect = Kit.Obj("Fuse", bomb.transform, new Vector3(0f, 2f, 0f));
         });
+        Bomb = LayOut(bombItem, new Vector3(31.5f, 0f, 30f))?.GetComponent<BombScript>();
     }
 
     static void BuildSearchBin()

@@ -1,4 +1,4 @@
-// The start: the player's corner of the game scene — a shelf of pickable items (the newspaper is not saved),
+// The start: the player's corner of the game scene — a shelf of pickable items laid out for a new game (the newspaper is not saved),
 // a wall and the floor the placing raycast hits, a time-gated zone with its event, and a testing zone.
 using BuildSystem;
 using UnityEngine;
@@ -34,8 +34,7 @@ public static partial class GameScene
         for (int i = 0; i < items.Length; i++)
         {
             Data.buildItems.Add(items[i]);
-            ShelfItems[i] = Object.Instantiate(items[i].Prefab, room);
-            ShelfItems[i].transform.localPosition = new Vector3(-i, 1.3f, 1.5f);
+            ShelfItems[i] = LayOut(items[i], StoreroomStand + new Vector3(-i, 1.3f, 1.5f));
         }
 
         // A DLC item the database knows; nothing in the scene hands it out.

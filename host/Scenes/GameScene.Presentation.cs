@@ -1,6 +1,6 @@
 // The start: the small world pieces of the game scene — a TV, a passer-by whose look comes from the randomisers and whose
 // name bubble shows on hover, a prop moving along waypoints, the head bob and the camera crop, PC/mobile objects, and a
-// debug panel (internet check, promo image, sign-in info); the effects that remove themselves after a while.
+// debug panel (internet check, sign-in info; the promo image is in the mobile build's main menu); the effects that remove themselves after a while.
 using PedestrianSystem;
 using StarterAssets;
 using UnityEngine;
@@ -175,7 +175,6 @@ public static partial class GameScene
             c.myText = Kit.AddText("InternetStatus", t);
         });
         Kit.AddButton("CheckInternet", t, checker.CheckInet).gameObject.AddComponent<AnimationClickDownAndUp>().ShrinkAndGrow();
-        Kit.Add<ImageLoader>(DebugPanel, l => l.myRawImage = Kit.Ui("PromoImage", t).AddComponent<RawImage>());
         Kit.Add<InGameDebug>(DebugPanel, d => d.mytext = Kit.AddText("DebugInfo", t));
 
         var list = Kit.Ui("DebugList", t);

@@ -420,10 +420,9 @@ public static partial class GameScene
         });
         give.WhenGiveItem.AddListener(Requester.GivenItem);
 
-        // Found items on a shelf at eye height in front of the requester and the easter-egg box (a player facing +z from z -39.2).
+        // Found items (laid out for a new game) on a shelf at eye height in front of the requester and the easter-egg box (a player facing +z from z -39.2).
         Kit.Add<BoxCollider>(Kit.Obj("FoundItemsShelf", World, QuestArea + new Vector3(-7.5f, 0.65f, 1.8f)), b => b.size = new Vector3(7f, 1.3f, 0.6f));
-        foreach (var (item, x) in new[] { (Botol, -6f), (Botol, -5f), (Batu, -10f) })
-            UnityEngine.Object.Instantiate(item.Prefab, QuestArea + new Vector3(x, 1.8f, 1.8f), Quaternion.identity, World).name = item.itemID;
+        foreach (var (item, x) in new[] { (Botol, -6f), (Botol, -5f), (Batu, -10f) }) LayOut(item, QuestArea + new Vector3(x, 1.8f, 1.8f));
         claimZone.onInteract.AddListener(Requester.ClaimReward);
         GameManager.repeatableQuestManager.NPCs = new[] { Requester };
     }

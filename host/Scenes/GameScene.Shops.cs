@@ -22,7 +22,7 @@ public static partial class GameScene
         var boxItem = ShopObject("shop-kardus", MoneyType.Lp, 2000f, box.Prefab);
         box.Prefab.GetComponent<PickablesScript>().Shopitem = boxItem;
         var vendorBox = ShopObject("vendor-kardus", MoneyType.Lp, 4000f, box.Prefab);
-        var lamp = RegisteredItem("lampu-hias", "Party Lamp", "Lampu Hias");
+        var lamp = Data.GetBuildItemPrefab("lampu-hias");   // the decorative lamp the DataManager holds
 
         // The tablet shop: two tabs of cards.
         var shopBody = Kit.Ui("ShopTabs", Shop.transform).transform;
@@ -59,6 +59,7 @@ public static partial class GameScene
         Stats.maxRatingDatas.Add(Level("maxRating-2", 4f));
         Stats.tukangBaksoEndHourDatas.Add(Level("endHour-2", 24f));
         Stats.gasCapacityDatas.Add(Level("gasUnlock-2", 200f));
+        Stats.robotDrinkCapacityDatas.Add(Level("robotDrinkUnlock-2", 10f));
         var house2 = Kit.Obj("HouseLevel2", market, new Vector3(0f, 0f, 30f));
         house2.SetActive(false);
         Stats.houseUpgradeDatas.Add(Level("rumahUnlock-2", 2f));
@@ -78,10 +79,12 @@ public static partial class GameScene
         {
             ("cook-2", MoneyType.Lp, 10000f), ("walkingSpeed-2", MoneyType.Lp, 10000f), ("maxRating-2", MoneyType.SpecialToken, 20f),
             ("endHour-2", MoneyType.Gold, 40f), ("gasUnlock-2", MoneyType.Lp, 8000f), ("rumahUnlock-2", MoneyType.Lp, 50000f),
-            ("menu-2", MoneyType.Lp, 12000f),
+            ("menu-2", MoneyType.Lp, 12000f), ("gerobakUnlock-2", MoneyType.Lp, 25000f), ("gerobakUnlock-3", MoneyType.Lp, 75000f),
+            ("landUnlock-2", MoneyType.Lp, 15000f), ("robotDrinkUnlock-2", MoneyType.Lp, 20000f),
         };
+        // The first seven in a row from x 6, the rest past the paint racks, from x 32.
         for (int i = 0; i < stands.Length; i++)
-            UpgradeStand(market, new Vector3(6f + 2f * i, 1.6f, 0f), ShopUnlock("stand-" + stands[i].id, stands[i].id, stands[i].type, stands[i].price, stands[i].id, stands[i].id), icon);
+            UpgradeStand(market, new Vector3((i < 7 ? 6f : 18f) + 2f * i, 1.6f, 0f), ShopUnlock("stand-" + stands[i].id, stands[i].id, stands[i].type, stands[i].price, stands[i].id, stands[i].id), icon);
 
         // Paint: two cans on racks, a wall to paint, and the cart's own paint cans.
         var canItem = Kit.Asset<BuildItem>("kaleng-cat", b =>
@@ -251,6 +254,7 @@ public static partial class GameScene
     static void ThrowArea(string name, Transform parent, Vector3 at, EntityEnum type)
     {
         var go = Kit.Obj(name, parent, at);
+        go.layer = IgnoreRaycastLayer;   // the player's aim passes through to the item lying in it
         go.tag = GameManager.AREA_NAME;
         Kit.Add<BoxCollider>(go, b => { b.isTrigger = true; b.size = new Vector3(2f, 1f, 2f); });
         Kit.Add<EntityEnumFlag>(go, f => f.EntityEnum = type);

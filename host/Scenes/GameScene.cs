@@ -131,6 +131,17 @@ public static partial class GameScene
         return item;
     }
 
+    // A new game: the save holds nothing the game scene wrote (there is none yet, or it was just deleted or reset).
+    public static bool NewGame => OfflineDataManager.Instance == null || OfflineDataManager.Instance.questDataList.Count == 0;
+
+    // An item the level lays out for a new game, among the pickable items, so the save keeps it like any other
+    // (the item is one the DataManager knows, to restore it); a saved game gets it back from the save instead.
+    public static GameObject LayOut(BuildItem item, Vector3 at)
+    {
+        if (!NewGame) return null;
+        return Object.Instantiate(item.Prefab, at, Quaternion.identity, PickableItems);
+    }
+
     // A pickable item the player can carry and place: on the Pickables layer, with a body and a collider.
     public static GameObject Pickable(string name, string tag, BuildItem item)
     {

@@ -48,10 +48,23 @@ public static class MainMenuScene
         Kit.AddButton("CancelDelete", confirm.transform, menu.CloseMenu);
         menu.logoutBtn = Kit.AddButton("Logout", t, menu.LogOut).gameObject;
 
+        if (FirebaseManager.Instance != null) PromoPanel(canvas);
+
         var compensation = Kit.Make<Compensation>("Compensation", canvas, c => c.popUpCompensation = Kit.Ui("CompensationPopUp", c.transform, false));
         var popup = compensation.popUpCompensation.transform;
         Kit.AddText("CompensationText", popup, "Your old save is gone: take 5,000,000 Lp to start again", "Data lamamu hilang: ambil 5.000.000 Lp untuk mulai lagi");
         Kit.AddButton("GetCompensation", popup, compensation.GetCompensation);
+    }
+
+    // The mobile build's main menu (reached through the login, whose FirebaseManager stays across scenes) shows the promo
+    // images the server lists, paged with next and previous; the list is asked for as the menu opens.
+    static void PromoPanel(Transform canvas)
+    {
+        var panel = Kit.Ui("PromoPanel", canvas).transform;
+        var loader = Kit.Add<ImageLoader>(panel.gameObject, l => l.myRawImage = Kit.Ui("PromoImage", panel).AddComponent<UnityEngine.UI.RawImage>());
+        Kit.AddButton("PromoNext", panel, () => loader.ChangeImage(true));
+        Kit.AddButton("PromoPrevious", panel, () => loader.ChangeImage(false));
+        FirebaseManager.Instance.GetImageDataFromServer();
     }
 
     // The managers a first scene holds; they keep themselves across scenes (Singleton: DontDestroyOnLoad).

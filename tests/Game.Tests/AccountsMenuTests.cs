@@ -141,8 +141,8 @@ public class AccountsMenuTests : AccountsTest
 
     [Theory]
     [InlineData(999999999f, 0f, true)]
-    [InlineData(5000f, 1000f, true)]
-    [InlineData(5000f, 999f, false)]
+    [InlineData(5000f, 5000f, true)]
+    [InlineData(5000f, 3100f, false)]   // the tier-3 cart (3000) topped up by a restock: what play reaches
     public void PunisherBansOverTheLimits(float money, float stock, bool banned)
     {
         OpenMainMenu();

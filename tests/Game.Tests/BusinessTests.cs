@@ -111,7 +111,7 @@ public class BusinessTests : BusinessTest
     public void ABiggerCartCapacityRaisesTheStockLimitAndShowsItsTier(string upgrade, float capacity, int tier)
     {
         Open();
-        Game.Unlock(upgrade);
+        ShopUpgradeTests.Buy(upgrade);
         Assert.All(Cart.baksoStocks, s => Assert.Equal(capacity, s.maxStock));
         Assert.Equal(tier, Cart.currentGerobakTier);
         Assert.Equal(new[] { 0, 1, 2 }.Select(i => i == tier), Cart.gerobakTierGameobjects.Select(t => t.activeSelf));
@@ -216,10 +216,9 @@ public class BusinessTests : BusinessTest
     [InlineData(true)]
     public void ACustomerLeavesUnpaidWhenKeptWaitingOrRunsOffAndPaysWhenPunched(bool runsOff)
     {
-        Open();
+        Open(runsOff ? 23 : 1);   // seed 23: the first customer is one of the Student type's 1 in 10 who run off
         if (runsOff) Restock();
         Spawner.customerPrefabs[0].waitDuration = 15f;
-        Spawner.customerPrefabs[0].kaburChance = 100f;
         float rating = Game.Rating, money = Game.Money;
         var cust = SeatedCustomer(PlaceChair(ByTheCart));
         Until(() => cust.State == CustomerState.Exit, 45f, "the customer did not leave");

@@ -138,7 +138,7 @@ public class FarmTests : GameTest
         Object.Destroy(Player.heldItemParent.GetChild(0).gameObject);
         Run(0.1f);
 
-        Game.Unlock("landUnlock-2");
+        ShopUpgradeTests.Buy("landUnlock-2");
         Assert.True(locked.gameObject.activeInHierarchy);
         Assert.True(Give(ChiliSeed, locked) == null);
         Assert.Equal(PlantState.Plant20, locked.State);

@@ -164,19 +164,19 @@ public class GamesTests : GameTest
     public void PickACardPaysTheChosenCardThenRevealsAllAndAnObjectCardSpawnsItsObject()
     {
         StartGame();
-        Game.Money = 10000f;
+        Game.Money = 500f;   // just the price
         UseMachine(GameScene.CardMachine);
         var cards = GameScene.Cards.casinoItemParentUI.GetComponentsInChildren<UICasinoItem>();
         Assert.Equal(5, cards.Length);
 
         Assert.True(Click("CardPlay"));
         Run(0.3f);
-        Assert.Equal(9500f, Money);
+        Assert.Equal(0f, Money);
         Assert.All(cards, c => Assert.True(Part(c, "backsideItem").activeSelf));
         var high = cards.Single(c => Part(c, "moneyText").GetComponent<TMPro.TextMeshProUGUI>().text == "Lp3.000");
         Assert.True(Engine.Click(high.GetComponent<Button>()));
         Run(0.1f);
-        Assert.Equal(12500f, Money);
+        Assert.Equal(3000f, Money);
         Assert.False(Part(high, "backsideItem").activeSelf);
         Run(1.5f);
         Assert.All(cards, c => Assert.False(Part(c, "backsideItem").activeSelf));
@@ -185,11 +185,11 @@ public class GamesTests : GameTest
         var lampItem = ItemOf(((CasinoObjectData)GameScene.Cards.casinoDataPC.Single(d => d is CasinoObjectData)).ObjectToSpawn);
         Assert.True(Click("CardPlay"));
         Run(0.3f);
-        Assert.Equal(12000f, Money);
+        Assert.Equal(2500f, Money);
         Assert.True(Engine.Click(lamp.GetComponent<Button>()));
         Run(0.1f);
 
-        Assert.Equal(12000f, Money);
+        Assert.Equal(2500f, Money);
         Assert.Equal(1, Items(lampItem));
         Assert.True(Shown("Claim your item at \"Si Lambat\""));
         Assert.Empty(Exceptions);
@@ -370,6 +370,8 @@ public class GamesTests : GameTest
         Assert.Null(spawner.currentCrates);
         var got = (Money - money, Game.SpecialToken - tokens, Game.Gold - gold, Items(GameScene.Doll) - dolls);
         Assert.Contains(got, new[] { (1100f, 0, 0, 0), (2100f, 0, 0, 0), (100f, 5, 0, 0), (100f, 0, 1, 0), (100f, 0, 0, 1) });
+        Restart();
+        Assert.Empty(Object.FindObjectsOfType<BombScript>());   // used, it does not come back
         Assert.Empty(Exceptions);
     }
 

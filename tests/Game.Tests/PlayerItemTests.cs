@@ -43,6 +43,9 @@ public class PlayerItemTests : PlayerTest
 {
     static string HandItemID(int slot) => Inventory.handItems[slot]?.GetComponent<PickablesScript>().itemToPlace.itemID;
 
+    // Every item in the scene, lying about or in the hand, by id (the unsaved newspaper left out).
+    static string Items() => string.Join(",", Object.FindObjectsOfType<PickablesScript>(true).Select(p => p.itemToPlace.itemID).Where(id => id != "koran").OrderBy(id => id));
+
     [Fact]
     public void AimedItemShowsItsNameAndEPicksItUpIntoTheHotbar()
     {
@@ -171,9 +174,11 @@ public class PlayerItemTests : PlayerTest
         PickUp(0);
         PressAndWait(KeyCode.Alpha3);
         PickUp(5); // the newspaper is NoSave
+        string items = Items();
 
         Restart();
         Run(0.5f);
+        Assert.Equal(items, Items());   // the level's items, laid out for the new game, come back once from the save
 
         Assert.Equal("kotak-kayu", HandItemID(0));
         Assert.Null(Inventory.handItems[2]);

@@ -274,7 +274,7 @@ public class PresentationTests : GameTest
     }
 
     // A web server on this machine that the engine's UnityWebRequest is sent to: status 0 never answers.
-    sealed class LocalWeb : IDisposable
+    internal sealed class LocalWeb : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
 
@@ -323,23 +323,43 @@ public class PresentationTests : GameTest
         Run(status == 200 ? 5f : 0.5f);
         Assert.Equal(shown, text.text);
     }
+}
+
+// The promo images of the mobile build's main menu (signed in through the login): the list the server holds, paged with
+// next and previous; a picture that cannot be had leaves the one shown.
+public class PromoTests : AccountsTest
+{
+    // The picture comes over the network: frames run until it is shown (or 5 s have passed).
+    static void AwaitPicture(Func<bool> shown)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!shown() && clock.Elapsed.TotalSeconds < 5) { Engine.Step(Frame); System.Threading.Thread.Sleep(1); }
+    }
 
     [Fact]
-    public void ThePromoImageLoadsAPictureAndKeepsItWhenTheNextCannotBeHad()
+    public void TheMobileMainMenuPagesThroughThePromoImagesTheServerLists()
     {
         var png = new byte[33];
         new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 1, 0x40, 0, 0, 0, 0xB4 }.CopyTo(png, 0);
-        StartGame();
-        var loader = DebugPanel.GetComponent<ImageLoader>();
-        using (new LocalWeb(200, png))
-        {
-            loader.GoLoadImage("https://cdn.example.com/promo.png");
-            Engine.RunUntil(() => loader.myRawImage.texture != null, 5f, Frame);
-        }
-        var picture = loader.myRawImage.texture;
-        Assert.Equal((320, 180), (picture.width, picture.height));
-        loader.GoLoadImage("https://cdn.example.com/next.png");
+        using var web = new PresentationTests.LocalWeb(200, png);
+        SetDb("Images", new { imageList = new[] { new { id = "1", url = "https://cdn.example.com/promo1.png" }, new { id = "2", url = "https://cdn.example.com/promo2.png" } } });
+        OpenLogin();
+        NewAccount();
+        Run(1f);
+        var promo = GameObject.Find("PromoImage").GetComponent<RawImage>();
+        Tap("PromoNext");
+        AwaitPicture(() => promo.texture != null);
+        var first = promo.texture;
+        Assert.Equal((320, 180), (first.width, first.height));
+        Tap("PromoPrevious");
+        AwaitPicture(() => promo.texture != first);
+        Assert.NotSame(first, promo.texture);
+
+        web.Dispose();
+        var shown = promo.texture;
+        Tap("PromoNext");
         Run(0.5f);
-        Assert.Same(picture, loader.myRawImage.texture);
+        Assert.Same(shown, promo.texture);
+        Assert.Empty(Exceptions);
     }
 }

@@ -144,9 +144,18 @@ public class ShopPaintTests : GameTest
         var area = GameObject.Find("RecycleArea").transform.position;
         item.transform.position = area;
         Run(2f);
-        item.transform.position = area + new Vector3(0f, 0f, 5f);
+        // The player 1.5 m in front looks down at the box: the aim passes through the area to it; E takes it out.
+        var body = GameScene.PlayerBody.transform;
+        body.position = area + new Vector3(0f, -0.5f, -1.5f);
+        GameScene.Player.transform.LookAt(item.transform.position);
+        Run(0.1f);
+        Assert.Equal("Box", GameScene.Player.itemNameText.text);
+        Press(KeyCode.E);
+        body.position += new Vector3(0f, 0f, -1f);   // a step back with it
+        GameScene.Player.transform.LookAt(area + new Vector3(0f, -0.5f, -0.5f));
         Run(2f);
-        item.transform.position = area;
+        Assert.Same(GameScene.Player.heldItemParent, item.transform.parent);
+        Press(KeyCode.E);                             // and puts it down in the area again
         Run(2f);
         Assert.True(item != null);
         Assert.Equal(0f, (float)Game.Money);

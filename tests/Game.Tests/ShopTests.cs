@@ -26,7 +26,8 @@ public class ShopTests : GameTest
 
     static int Stock(string id) => GameScene.Shop.GetStockAmount().Find(s => s.itemID == id).stockAmount;
 
-    static Transform[] Items() => GameScene.PickableItems.Cast<Transform>().ToArray();
+    // What the shops deliver (boxes, lamps) among the items lying about.
+    static Transform[] Items() => GameScene.PickableItems.Cast<Transform>().Where(t => t.name.StartsWith("kardus") || t.name.StartsWith("lampu-hias")).ToArray();
 
     [Fact]
     public void CurrenciesChangeAndTheHudShowsTheLoadedValues()

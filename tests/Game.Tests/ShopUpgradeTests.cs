@@ -7,7 +7,18 @@ public class ShopUpgradeTests : GameTest
     static GenericBuyableIUnlockableItemInteractables Stand(string id) =>
         GameObject.Find("Upgrade-" + id).GetComponent<GenericBuyableIUnlockableItemInteractables>();
 
-    // What the stat's readers see: GerobakSystem, TukangBaksoNPCScript, GameManager.Rating, the house, the cart, the menu.
+    // F at the stand, with the money for it.
+    internal static void Buy(string id)
+    {
+        GiveMoney();
+        GameScene.Player.transform.localRotation = Quaternion.identity;   // looking straight ahead
+        ShopTests.Face(Stand(id).gameObject);
+        Press(KeyCode.F);
+        Run(0.2f);
+    }
+
+    // What the stat's readers see: GerobakSystem, TukangBaksoNPCScript, GameManager.Rating, the house, the cart, the menu,
+    // the farm's second plot, the robot.
     static float Stat(string id)
     {
         var stats = GameScene.Stats;
@@ -21,6 +32,9 @@ public class ShopUpgradeTests : GameTest
                 SceneInstance<GameManager>.Instance.Rating = 3.9f;
                 return SceneInstance<GameManager>.Instance.Rating;
             case "rumahUnlock-2": return GameObject.Find("HouseLevel2") != null ? 1f : 0f;
+            case "gerobakUnlock-2": case "gerobakUnlock-3": return GameScene.Cart.baksoStocks[0].maxStock;
+            case "landUnlock-2": return GameScene.FarmLand2.gameObject.activeInHierarchy ? 1f : 0f;
+            case "robotDrinkUnlock-2": return SceneInstance<GameManager>.Instance.robotDrinkScript.robotItem.maximumDrink;
             default: return MenuMakananInstance.Instance.menuMakananPlayers.Exists(m => m.menuID == id) ? 1f : 0f;
         }
     }
@@ -48,6 +62,10 @@ public class ShopUpgradeTests : GameTest
     [InlineData("gasUnlock-2", 100f, 200f)]
     [InlineData("rumahUnlock-2", 0f, 1f)]
     [InlineData("menu-2", 0f, 1f)]
+    [InlineData("gerobakUnlock-2", 100f, 1000f)]
+    [InlineData("gerobakUnlock-3", 100f, 3000f)]
+    [InlineData("landUnlock-2", 0f, 1f)]
+    [InlineData("robotDrinkUnlock-2", 5f, 10f)]
     public void StandUnlocksTheUpgradeSellsOutAndKeepsItAfterRestart(string id, float before, float after)
     {
         StartGame();

@@ -88,7 +88,7 @@ public class GenericCasinoSystem : MonoBehaviour
         else
         {
             bool isSuccess = false;
-            if(SceneInstance<GameManager>.Instance.GetCurrencyBasedOnType(paymentType) > _price)
+            if(SceneInstance<GameManager>.Instance.GetCurrencyBasedOnType(paymentType) >= _price)
             {
                 SceneInstance<GameManager>.Instance.ReduceCurrencyBasedOnType(paymentType, _price);
                 isSuccess = true;

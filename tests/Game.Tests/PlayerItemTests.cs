@@ -19,18 +19,6 @@ public abstract class PlayerTest : GameTest
         Run(0.1f);
     }
 
-    // Walks the player facing `yaw` for `seconds`, the forward axis held.
-    protected static void Walk(float yaw, float seconds)
-    {
-        GameScene.PlayerBody.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
-        for (float t = 0f; t < seconds; t += Frame)
-        {
-            Engine.SetAxis("Vertical", 1f);
-            Engine.Step(Frame);
-        }
-        Run(0.1f);
-    }
-
     protected static void PressAndWait(KeyCode key)
     {
         Press(key);
@@ -119,11 +107,10 @@ public class PlayerItemTests : PlayerTest
 
         PressAndWait(KeyCode.Alpha2);
         Assert.True(Item(1).activeSelf);
-        // Thrown half turned and looking 35 degrees down it comes down on the player's own body; walked from under, it falls on.
+        // Thrown half turned and looking 35 degrees down, it comes down past the player's body onto the floor.
         Stand(0, 225f, 35f);
         Press(KeyCode.G);
         Run(1.5f);
-        Walk(225f, 1f);
         Assert.Null(Inventory.handItems[1]);
         Assert.Same(GameScene.PickableItems, Item(1).transform.parent);
         var thrown = Item(1).GetComponent<Collider>().bounds;

@@ -16,6 +16,18 @@ public class PlayerZoneTests : PlayerTest
         Run(0.1f);
     }
 
+    // Walks the player facing `yaw` for `seconds`, the forward axis held.
+    static void Walk(float yaw, float seconds)
+    {
+        GameScene.PlayerBody.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        for (float t = 0f; t < seconds; t += Frame)
+        {
+            Engine.SetAxis("Vertical", 1f);
+            Engine.Step(Frame);
+        }
+        Run(0.1f);
+    }
+
     // From the end of the shelf the night market zone is 2 m to the left (-x).
     static void WalkIntoNightMarket()
     {

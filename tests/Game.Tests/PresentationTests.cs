@@ -329,13 +329,6 @@ public class PresentationTests : GameTest
 // next and previous; a picture that cannot be had leaves the one shown.
 public class PromoTests : AccountsTest
 {
-    // The picture comes over the network: frames run until it is shown (or 5 s have passed).
-    static void AwaitPicture(Func<bool> shown)
-    {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!shown() && clock.Elapsed.TotalSeconds < 5) { Engine.Step(Frame); System.Threading.Thread.Sleep(1); }
-    }
-
     [Fact]
     public void TheMobileMainMenuPagesThroughThePromoImagesTheServerLists()
     {
@@ -348,11 +341,11 @@ public class PromoTests : AccountsTest
         Run(1f);
         var promo = GameObject.Find("PromoImage").GetComponent<RawImage>();
         Tap("PromoNext");
-        AwaitPicture(() => promo.texture != null);
+        Engine.RunUntil(() => promo.texture != null, 5f, Frame);   // the picture comes over the network
         var first = promo.texture;
         Assert.Equal((320, 180), (first.width, first.height));
         Tap("PromoPrevious");
-        AwaitPicture(() => promo.texture != first);
+        Engine.RunUntil(() => promo.texture != first, 5f, Frame);
         Assert.NotSame(first, promo.texture);
 
         web.Dispose();

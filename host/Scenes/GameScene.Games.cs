@@ -1,5 +1,5 @@
 // The start: the games — slot machine, wheel of fortune, pick-a-card casino and fly-swatting game (arcade machines the
-// player walks up to and presses F at), the gacha app on the tablet, air-dropped crates with a bomb, a bin to search daily.
+// player walks up to and presses F at), the gacha app on the tablet, air-dropped crates with a bomb and a bomb stall, a bin to search daily.
 using System.Collections.Generic;
 using BuildSystem;
 using Cinemachine;
@@ -376,7 +376,7 @@ public static partial class GameScene
         Crates.transform.localPosition = new Vector3(30f, 0f, 30f);
         Kit.Obj("CrateDrop", Crates.transform, new Vector3(0f, 12f, 0f));
 
-        // The bomb by the drop point, laid out for a new game; once used it is gone for good.
+        // The bomb by the drop point, laid out for a new game; once used it is gone.
         var bombItem = Kit.Asset<BuildItem>("bomb", b =>
         {
             b.itemID = "bomb";
@@ -405,6 +405,11 @@ public static partial class GameScene
             b.fireEffect = Kit.Obj("Fuse", bomb.transform, new Vector3(0f, 2f, 0f));
         });
         Bomb = LayOut(bombItem, new Vector3(31.5f, 0f, 30f))?.GetComponent<BombScript>();
+
+        // More bombs at a stall beside the drop point: one bought lands within a blast of where a crate comes down.
+        var bombShop = ShopObject("vendor-bomb", MoneyType.Lp, 500f, bomb);
+        bomb.GetComponent<PickablesScript>().Shopitem = bombShop;
+        Vendor("BombVendor", World, new Vector3(33f, 1.6f, 31f), bombShop, Kit.Asset<NPCIconData>("BombSellerIcon", d => d.iconNPC = Kit.Sprite("BombSeller")), null);
     }
 
     static void BuildSearchBin()

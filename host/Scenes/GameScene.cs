@@ -136,9 +136,10 @@ public static partial class GameScene
 
     // An item the level lays out for a new game, among the pickable items, so the save keeps it like any other
     // (the item is one the DataManager knows, to restore it); a saved game gets it back from the save instead.
+    // An item the save never keeps (NoSave) belongs to the scene: it is laid out at every start.
     public static GameObject LayOut(BuildItem item, Vector3 at)
     {
-        if (!NewGame) return null;
+        if (!NewGame && item.Prefab.GetComponent<EntityEnumFlag>()?.EntityEnum.HasFlag(EntityEnum.NoSave) != true) return null;
         return Object.Instantiate(item.Prefab, at, Quaternion.identity, PickableItems);
     }
 

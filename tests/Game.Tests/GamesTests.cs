@@ -375,17 +375,9 @@ public class GamesTests : GameTest
     {
         StartGame();
         Random.InitState(9);
-        var spawner = GameScene.Crates;
-        spawner.spawnChance = 1f;
-        spawner.spawnTimer = 0.1f;
-        Run(0.2f);
-
-        var crate = spawner.currentCrates;
-        Assert.NotNull(crate);
+        var crate = DropCrate();
         Assert.Same(GameScene.PickableItems, crate.transform.parent);
         Assert.True(Shown("Something dropped from the sky?!"));
-        Engine.RunUntil(() => crate.transform.position.y < 0.05f, 10f, Frame);
-        Run(0.2f);
         Assert.Equal(GameScene.PickablesLayer, crate.gameObject.layer);
 
         float money = Money;
@@ -396,12 +388,36 @@ public class GamesTests : GameTest
 
         Assert.True(crate == null);
         Assert.True(GameScene.Bomb == null);
-        Assert.Null(spawner.currentCrates);
+        Assert.Null(GameScene.Crates.currentCrates);
         var got = (Money - money, Game.SpecialToken - tokens, Game.Gold - gold, Items(GameScene.Doll) - dolls);
         Assert.Contains(got, new[] { (1100f, 0, 0, 0), (2100f, 0, 0, 0), (100f, 5, 0, 0), (100f, 0, 1, 0), (100f, 0, 0, 1) });
         Restart();
         Assert.Empty(Object.FindObjectsOfType<BombScript>());   // used, it does not come back
+
+        // The next crate: a bomb bought at the stall by the drop point opens it.
+        crate = DropCrate();
+        ShopTests.Face("BombVendor");
+        Press(KeyCode.F);
+        Run(0.5f);
+        var bought = Assert.Single(Object.FindObjectsOfType<BombScript>());
+        LookAt(bought);
+        Press(KeyCode.F);
+        Run(3.5f);
+        Assert.True(crate == null && bought == null);
         Assert.Empty(Exceptions);
+    }
+
+    // The spawner's timer run out with its chance rolled in: a crate drops and lands.
+    static CrateScript DropCrate()
+    {
+        GameScene.Crates.spawnChance = 1f;
+        GameScene.Crates.spawnTimer = 0.1f;
+        Run(0.2f);
+        var crate = GameScene.Crates.currentCrates;
+        Assert.NotNull(crate);
+        Engine.RunUntil(() => crate.transform.position.y < 0.05f, 10f, Frame);
+        Run(0.2f);
+        return crate;
     }
 
     [Fact]

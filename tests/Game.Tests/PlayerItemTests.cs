@@ -180,6 +180,7 @@ public class PlayerItemTests : PlayerTest
         Restart();
         Run(0.5f);
         Assert.Equal(items, Items());   // the level's items, laid out for the new game, come back once from the save
+        Assert.Same(GameScene.PickableItems, Item(5).transform.parent);   // the unsaved newspaper is laid out again
 
         Assert.Equal("kotak-kayu", HandItemID(0));
         Assert.Null(Inventory.handItems[2]);

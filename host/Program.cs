@@ -11,6 +11,7 @@ public static class Program
     {
         Engine.LogToConsole = true;
         GameScene.WithStory = true;
+        Google.GoogleSignIn.TestAccountEmail = Environment.GetEnvironmentVariable("GOOGLE_ACCOUNT"); // the phone's Google account; unset, sign-in is cancelled
         Scenes.Register();
         Engine.LoadScene(args.Length > 0 ? args[0] : Scenes.First);
         Engine.Step(FrameTime);
@@ -31,6 +32,13 @@ public static class Program
                 return true;
             case "click":
                 if (!Engine.Click(parts[1])) Console.WriteLine("no button to click: " + parts[1]);
+                Engine.Step(FrameTime);
+                return true;
+            case "type": // "type OBJECT TEXT": the text typed into the input field on the named object, e.g. "type EmailLogin sari@contoh.id"
+                var type = parts[1].Split(' ', 2);
+                var field = GameObject.Find(type[0])?.GetComponent<TMPro.TMP_InputField>();
+                if (field == null) Console.WriteLine("no input field: " + type[0]);
+                else field.text = type.Length > 1 ? type[1] : "";
                 Engine.Step(FrameTime);
                 return true;
             case "wait":

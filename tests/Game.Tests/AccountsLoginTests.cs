@@ -78,17 +78,17 @@ public abstract class AccountsTest : GameTest, IDisposable
     protected void SignUp(string email, string password, string confirm = null)
     {
         if (!Ui.registerPanel.activeSelf) Tap("OpenRegister");
-        Ui.emailRegisterField.text = email;
-        Ui.passwordRegisterField.text = password;
-        Ui.confirmPasswordRegisterField.text = confirm ?? password;
+        Program.Run("type EmailRegister " + email);
+        Program.Run("type PasswordRegister " + password);
+        Program.Run("type ConfirmPasswordRegister " + (confirm ?? password));
         Tap("SignUp");
         Run(0.5f);
     }
 
     protected void SignIn(string email, string password, float seconds = 4f)
     {
-        Ui.emailLoginField.text = email;
-        Ui.passwordLoginField.text = password;
+        Program.Run("type EmailLogin " + email);
+        Program.Run("type PasswordLogin " + password);
         Tap("Login");
         Run(seconds);
     }
@@ -176,7 +176,7 @@ public class AccountsLoginTests : AccountsTest
         SignUp("budi@bakso.id", "rahasia1");
         Tap("CloseVerify");
         Tap("OpenForgot");
-        Ui.emailForgetField.text = email;
+        Program.Run("type EmailForget " + email);
         Tap("ForgetPassword");
         Run(0.1f);
         Assert.Equal(known, Ui.forgotResultPanel.activeSelf);

@@ -26,6 +26,8 @@ public static class Program
     public static bool Run(string line)
     {
         var parts = line.Trim().Split(' ', 2);
+        int needed = parts[0] switch { "hold" => 3, "send" or "look" => 2, "click" or "type" or "wait" or "scroll" => 1, _ => 0 };
+        if (line.Trim().Split(' ').Length <= needed) { Console.WriteLine("missing argument: " + line); return true; }
         switch (parts[0])
         {
             case "":

@@ -139,6 +139,7 @@ public class AccountsLoginTests : AccountsTest
         Assert.Equal(Scenes.MainMenu, Engine.ActiveScene);
         Assert.Equal(1, PlayerPrefs.GetInt("method"));
         Assert.Equal("budi@bakso.id", Data.email);
+        Assert.DoesNotContain("rahasia1", File.ReadAllText(Path.Combine(DataFolder, "PlayerPrefs.json")));   // kept for the auto sign-in, obscured
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, Db("UserDeviceID/" + Uid).GetValueAsync().Result.Value);
 
         Assert.True(Click("Play"));
@@ -249,6 +250,7 @@ public class AccountsLoginTests : AccountsTest
         OpenLogin();
         NewAccount();
         Data.money = 111f;
+        Data.isIncreamentNotSleep = true;
         Data.SaveAllData();
         Data.money = 222f;
         Data.wallPaintDataList.Add(new OfflineDataManager.Wall_Paint_Data("wall-toko", "cat-merah", ""));
@@ -260,6 +262,7 @@ public class AccountsLoginTests : AccountsTest
 
         Assert.Equal(Scenes.MainMenu, Engine.ActiveScene);
         Assert.Equal(localSave ? 111f : 222f, (float)Data.money);
+        Assert.True(Data.isIncreamentNotSleep);
         if (!localSave) Assert.Equal("wall-toko/cat-merah", string.Join(",", Data.wallPaintDataList.Select(w => w.wallID + "/" + w.appliedColorPaintID)));
         Assert.Equal(localSave ? 111f : 222f, (float)JsonUtility.FromJson<OfflineDataManager.PlayerData_Storage>(ObscuredPrefs.Get("BaksoPC", "")).money);
     }

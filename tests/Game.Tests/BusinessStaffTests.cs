@@ -35,6 +35,16 @@ public class BusinessStaffTests : BusinessTest
         Assert.Equal("06:00", Clock.text.text);
     }
 
+    // A clock enabled in a scene that has no game manager (yet) waits for it instead of throwing.
+    [Fact]
+    public void AClockWithoutTheGameManagerDoesNotThrow()
+    {
+        Engine.LoadScene(Scenes.First);
+        Run(0.1f);
+        new GameObject("Clock").AddComponent<TimeDisplay>();
+        Assert.Empty(Exceptions);
+    }
+
     [Theory]
     [InlineData(23f, true)]
     [InlineData(12f, false)]

@@ -273,6 +273,40 @@ public class PresentationTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // The animation helpers, as a designer may set them: a sprite fades without a RectTransform, a newer animation cancels
+    // one still in its start delay, a rotation from the current value starts there, an array's done event comes while paused.
+    [Fact]
+    public void TheAnimationHelpersFadeSpritesCancelDelayedStartsRotateFromNowAndFinishWhilePaused()
+    {
+        Engine.LoadScene(Scenes.First);
+        Run(0.1f);
+        var sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
+        LTAnimationController.Animate(sprite.gameObject, new LTAnimationData { AnimationTypeEnum = AnimationType.Alpha, ValueToUsedEnum = ValueUsed.Custom, Duration = 0.1f });
+        Run(0.3f);
+        Assert.Equal(0f, sprite.color.a);
+
+        var box = new GameObject("Box");
+        var late = Kit.Scale(Vector3.one, Vector3.zero, 0.1f);
+        late.StartDelay = 0.2f;
+        LTAnimationController.Animate(box, late, true);
+        Run(0.1f);
+        LTAnimationController.Animate(box, Kit.Scale(Vector3.one, Vector3.one * 2f, 0.1f), true);
+        Run(0.5f);
+        Assert.Equal(Vector3.one * 2f, box.transform.localScale);
+
+        box.transform.localEulerAngles = new Vector3(0f, 30f, 0f);
+        LTAnimationController.Animate(box, new LTAnimationData { AnimationTypeEnum = AnimationType.LocalRotate, ValueToUsedEnum = ValueUsed.Custom, ValueTo = new Vector3(0f, 90f, 0f), Duration = 0.2f });
+        Run(0.05f);
+        Assert.InRange(box.transform.localEulerAngles.y, 31f, 89f);
+
+        bool done = false;
+        Time.timeScale = 0f;
+        LTAnimationController.AnimateArrayWithEvents(box, new[] { Kit.Scale(Vector3.one, Vector3.one, 0.1f) }, null, null, () => done = true);
+        Run(0.3f);
+        Assert.True(done);
+        Assert.Empty(Exceptions);
+    }
+
     // A web server on this machine that the engine's UnityWebRequest is sent to: status 0 never answers.
     internal sealed class LocalWeb : IDisposable
     {

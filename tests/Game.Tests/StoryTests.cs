@@ -85,6 +85,22 @@ public class StoryTests : QuestTest
         NoExceptions();
     }
 
+    // The last line skipped with F while it still fades in, then a new dialogue queued while the window fades out: it stays shown.
+    [Fact]
+    public void ADialogueQueuedWhileTheWindowFadesOutStaysShown()
+    {
+        StartGame();
+        Talk(GameScene.RobotQuest, Vector3.back);
+        FadeIn(GameScene.RobotStory.startingQuestMultiNPCCutscenes[0]);
+        Skip();
+        Skip();
+        Run(0.05f);
+        GameScene.Dialogue.AddQueueDialogue(GameScene.RobotStory.finishQuestMultiNPCCutscenes[0].dialogues[0].dialogueData);
+        Run(0.5f);
+        Assert.True(DialogueShown);
+        Assert.Equal("Fully charged!", Line);
+    }
+
     [Fact]
     public void MusisiSideQuestWalksTheMusicianKeepsProgressOverARestartAndFinishesWithoutCutscene()
     {

@@ -19,9 +19,10 @@ public class ImageLoader : MonoBehaviour
 
     private IEnumerator LoadImage(string myURL)
     {
-        UnityWebRequest request = UnityWebRequestTexture.GetTexture(myURL);
+        using UnityWebRequest request = UnityWebRequestTexture.GetTexture(myURL);
+        int idx = currIdx;
         yield return request.SendWebRequest();
-        if(request.result == UnityWebRequest.Result.Success)
+        if(request.result == UnityWebRequest.Result.Success && idx == currIdx)
         {          
             myRawImage.texture = ((DownloadHandlerTexture)request.downloadHandler).texture;                             
         }
@@ -29,6 +30,7 @@ public class ImageLoader : MonoBehaviour
 
     public void ChangeImage(bool next)
     {
+        if (FirebaseManager.Instance.imageList.imageList.Count == 0) return;
         if(next) currIdx++; else currIdx--;
         if (currIdx < 0) currIdx = FirebaseManager.Instance.imageList.imageList.Count - 1;
         if (currIdx > FirebaseManager.Instance.imageList.imageList.Count - 1) currIdx = 0;

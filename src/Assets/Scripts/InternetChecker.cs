@@ -33,7 +33,7 @@ public class InternetChecker : MonoBehaviour
     IEnumerator CheckInternetConnection()
     {
         timeoutCounter = StartCoroutine(StartTimeOutCounter());
-        UnityWebRequest myWr = UnityWebRequest.Get("https://google.com"); 
+        using UnityWebRequest myWr = UnityWebRequest.Get("https://google.com"); 
         yield return myWr.SendWebRequest();
 
         if ( myWr.result == UnityWebRequest.Result.Success)

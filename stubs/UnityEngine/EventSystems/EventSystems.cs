@@ -4,6 +4,8 @@ namespace UnityEngine.EventSystems
     public abstract class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() => isActiveAndEnabled;
+        protected virtual void OnEnable() { }
+        protected virtual void OnDisable() { }
     }
 
     public interface IEventSystemHandler { }

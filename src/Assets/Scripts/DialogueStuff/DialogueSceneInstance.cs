@@ -94,6 +94,10 @@ public class DialogueSceneInstance : SceneInstance<DialogueSceneInstance>
                 onDialogueQueueFullyDone.RemoveAllListeners();
                 _currDialogueData = null;
 
+                if (_ltFadeInOut != -1)
+                {
+                    LeanTween.cancel(_ltFadeInOut);
+                }
                 _ltFadeInOut = LeanTween.alphaCanvas(_window, 0, _durationFadeInOut).setOnComplete(() =>
                 {
                     _ltFadeInOut = -1;

@@ -25,6 +25,11 @@ public class DelayedDestroy : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        if (!isDestroy) isCalled = false;
+    }
+
     IEnumerator delayCall()
     {
         yield return new WaitForSeconds(duration);

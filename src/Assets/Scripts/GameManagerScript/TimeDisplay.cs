@@ -7,8 +7,9 @@ public class TimeDisplay : MonoBehaviour
 
     private void OnEnable()
     {
-        if(SceneInstance<GameManager>.Instance)
-            SceneInstance<GameManager>.Instance.dayNightManager.timeChanged.AddListener(UpdateTimeDisplay);
+        if(!SceneInstance<GameManager>.Instance)
+            return;
+        SceneInstance<GameManager>.Instance.dayNightManager.timeChanged.AddListener(UpdateTimeDisplay);
 
         int hour = Mathf.FloorToInt(SceneInstance<GameManager>.Instance.dayNightManager.timeOfDay);
         int minute = Mathf.FloorToInt((SceneInstance<GameManager>.Instance.dayNightManager.timeOfDay - Mathf.FloorToInt(SceneInstance<GameManager>.Instance.dayNightManager.timeOfDay)) * 60f);

@@ -23,8 +23,9 @@ public class TextMeshProUGUILanguage : TextMeshProUGUI
         stringText = texts;
     }
 
-    void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         Listen();
         RefreshText();
     }
@@ -44,8 +45,9 @@ public class TextMeshProUGUILanguage : TextMeshProUGUI
         _listenedData.onLanguagedChanged?.AddListener(OnLanguageChanged);
     }
 
-    void OnDisable()
+    protected override void OnDisable()
     {
+        base.OnDisable();
         if (_listenedData != null)
         {
             _listenedData.onLanguagedChanged?.RemoveListener(OnLanguageChanged);

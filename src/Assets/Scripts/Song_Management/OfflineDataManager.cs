@@ -395,7 +395,7 @@ public class OfflineDataManager : Singleton<OfflineDataManager>
         else
         {
 
-            UnityWebRequest myWr = UnityWebRequest.Get("https://google.com");
+            using UnityWebRequest myWr = UnityWebRequest.Get("https://google.com");
             yield return myWr.SendWebRequest();
 
             if (myWr.error == null)
@@ -619,6 +619,7 @@ public class OfflineDataManager : Singleton<OfflineDataManager>
             data.money = money;
             data.rating = rating;
             data.totalNotSleep = totalNotSleep;
+            data.isIncreamentNotSleep = isIncreamentNotSleep;
 
             data.baksoObjectList = new List<Bakso_Object_Raw>();
             for (int i = 0; i < baksoObjectList.Count; i++)
@@ -1072,7 +1073,7 @@ public class OfflineDataManager : Singleton<OfflineDataManager>
         }
         if (raw.Contains("sfxVol"))
         {
-            sfxVol = rawData.sfxVol;
+            SFXVol = rawData.sfxVol;
         }
         potatoOn = rawData.potatoOn;
         camSensitivity = rawData.camSensitivity;

@@ -225,7 +225,7 @@ public class FirebaseManager : MonoBehaviour
             CodeStage.AntiCheat.Storage.ObscuredPrefs.Set("BaksoBeta", "");
             CodeStage.AntiCheat.Storage.ObscuredPrefs.Set("BaksoBeta2", "");
             PlayerPrefs.SetString("email", "");
-            PlayerPrefs.SetString("password", "");
+            CodeStage.AntiCheat.Storage.ObscuredPrefs.Set("password", "");
             PlayerPrefs.SetInt("LastOnlineMode", 1);
             PlayerPrefs.SetInt("method", 0);
             PlayerPrefs.SetString("USERID", "");
@@ -242,7 +242,7 @@ public class FirebaseManager : MonoBehaviour
             CodeStage.AntiCheat.Storage.ObscuredPrefs.Set("BaksoBeta", "");
             CodeStage.AntiCheat.Storage.ObscuredPrefs.Set("BaksoBeta2", "");
             PlayerPrefs.SetString("email", "");
-            PlayerPrefs.SetString("password", "");
+            CodeStage.AntiCheat.Storage.ObscuredPrefs.Set("password", "");
             PlayerPrefs.SetInt("LastOnlineMode", 1);
             PlayerPrefs.SetInt("method", 0);
             PlayerPrefs.SetString("USERID", "");
@@ -301,11 +301,12 @@ public class FirebaseManager : MonoBehaviour
         else
         {
             PlayerPrefs.SetString("email", _email);
-            PlayerPrefs.SetString("password", _password);
+            CodeStage.AntiCheat.Storage.ObscuredPrefs.Set("password", _password);
+            PlayerPrefs.DeleteKey("password");
             PlayerPrefs.SetInt("method", 1);
 
             string email = PlayerPrefs.GetString("email");
-            string password = PlayerPrefs.GetString("password");
+            string password = CodeStage.AntiCheat.Storage.ObscuredPrefs.Get("password", "");
 
             onlineMode = true;
             User = LoginTask.Result;
@@ -472,6 +473,7 @@ public class FirebaseManager : MonoBehaviour
                     {
                         Debug.LogWarning(message: $"Failed to register task with {ProfileTask.Exception}");
                         SceneInstance<LoginUIManager>.Instance.registerStatusText.text = "Username Set Failed!";
+                        SceneInstance<LoginUIManager>.Instance.blocker.SetActive(false);
                     }
                     else
                     {
@@ -762,7 +764,7 @@ public class FirebaseManager : MonoBehaviour
             GoogleSignIn.Configuration = configuration;
             GoogleSignIn.Configuration.UseGameSignIn = false;
             GoogleSignIn.Configuration.RequestIdToken = true;
-            GoogleSignIn.DefaultInstance.SignIn().ContinueWith(OnAuthenticationFinished);
+            GoogleSignIn.DefaultInstance.SignIn().ContinueWithOnMainThread(OnAuthenticationFinished);
             SceneInstance<LoginUIManager>.Instance.blocker.SetActive(true);
         }
     }
@@ -809,7 +811,7 @@ public class FirebaseManager : MonoBehaviour
     {
         Firebase.Auth.Credential credential =
             Firebase.Auth.GoogleAuthProvider.GetCredential(idToken, null);
-        auth.SignInWithCredentialAsync(credential).ContinueWith(task =>
+        auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task =>
         {
             if (task.Exception != null)
             {
@@ -906,7 +908,7 @@ public class FirebaseManager : MonoBehaviour
         GoogleSignIn.Configuration.RequestIdToken = true;
         if (internetExist)
         {
-            GoogleSignIn.DefaultInstance.SignInSilently().ContinueWith(OnAuthenticationFinished);
+            GoogleSignIn.DefaultInstance.SignInSilently().ContinueWithOnMainThread(OnAuthenticationFinished);
         }
     }
 
@@ -981,7 +983,7 @@ public class FirebaseManager : MonoBehaviour
             SceneInstance<LoginUIManager>.Instance.blocker.SetActive(true);
             yield return new WaitForSecondsRealtime(3f);
             string email = PlayerPrefs.GetString("email", "");
-            string password = PlayerPrefs.GetString("password", "");
+            string password = CodeStage.AntiCheat.Storage.ObscuredPrefs.Get("password", "");
             StartCoroutine(Login(email, password));
         }
         else if (PlayerPrefs.GetInt("method") == 2)
@@ -1129,7 +1131,7 @@ public class FirebaseManager : MonoBehaviour
                 SignOutButton();
 
                 PlayerPrefs.SetString("email", "");
-                PlayerPrefs.SetString("password", "");
+                CodeStage.AntiCheat.Storage.ObscuredPrefs.Set("password", "");
                 PlayerPrefs.SetInt("method", 0);
 
                 UnityEngine.SceneManagement.SceneManager.LoadScene("LoginScene");

@@ -15,7 +15,7 @@ public static class LTAnimationController
 
         Vector3 valueTo = LTData.IsAddValueFrom ? ChangeObjValueFrom(obj, LTData, false) + ValueTo(obj, LTData) : ValueTo(obj, LTData);
         Vector3 valueBeforeChange = ChangeObjValueFrom(obj, LTData);
-        LeanTween.delayedCall(LTData.StartDelay, () =>
+        LeanTween.delayedCall(obj, LTData.StartDelay, () =>
         {
             ///Prevent destroyed warning and downed data
             if (obj == null) { return; }
@@ -31,10 +31,11 @@ public static class LTAnimationController
                 }
                 else
                 {
-                    LeanTween.alpha(obj.GetComponent<RectTransform>(), valueTo.x, LTData.Duration).setEase(LTData.Easing).setIgnoreTimeScale(LTData.IgnoreTimeScale).setOnComplete(() =>
+                    var objRT = obj.GetComponent<RectTransform>();
+                    (objRT != null ? LeanTween.alpha(objRT, valueTo.x, LTData.Duration) : LeanTween.alpha(obj, valueTo.x, LTData.Duration)).setEase(LTData.Easing).setIgnoreTimeScale(LTData.IgnoreTimeScale).setOnComplete(() =>
                     {
-                        var objColor = obj.GetComponent<UnityEngine.UI.Image>().color;
-                        objColor.a = valueTo.x;
+                        var objImg = obj.GetComponent<UnityEngine.UI.Image>();
+                        if (objImg != null) { var objColor = objImg.color; objColor.a = valueTo.x; objImg.color = objColor; }
                     });
                 }
             }
@@ -63,11 +64,11 @@ public static class LTAnimationController
             {
                 LeanTween.value(obj, (Vector3 value) =>
                 {
-                    obj.transform.eulerAngles = value;
-                }, LTData.ValueFrom, valueTo, LTData.Duration).setEase(LTData.Easing).setIgnoreTimeScale(LTData.IgnoreTimeScale).setOnComplete(
+                    obj.transform.localEulerAngles = value;
+                }, LTData.ValueFromUsedEnum == ValueUsed.CurrentObjValue ? obj.transform.localEulerAngles : LTData.ValueFrom, valueTo, LTData.Duration).setEase(LTData.Easing).setIgnoreTimeScale(LTData.IgnoreTimeScale).setOnComplete(
                     () =>
                     {
-                        obj.transform.eulerAngles = valueTo;
+                        obj.transform.localEulerAngles = valueTo;
                     });
             }
             else if (LTData.AnimationTypeEnum == AnimationType.Scale)
@@ -95,10 +96,11 @@ public static class LTAnimationController
                         }
                         else
                         {
-                            LeanTween.alpha(obj.GetComponent<RectTransform>(), valueBeforeChange.x, LTData.Duration).setEase(LTData.Easing).setIgnoreTimeScale(LTData.IgnoreTimeScale).setOnComplete(() =>
+                            var objRT = obj.GetComponent<RectTransform>();
+                            (objRT != null ? LeanTween.alpha(objRT, valueBeforeChange.x, LTData.Duration) : LeanTween.alpha(obj, valueBeforeChange.x, LTData.Duration)).setEase(LTData.Easing).setIgnoreTimeScale(LTData.IgnoreTimeScale).setOnComplete(() =>
                             {
-                                var objColor = obj.GetComponent<UnityEngine.UI.Image>().color;
-                                objColor.a = valueBeforeChange.x;
+                                var objImg = obj.GetComponent<UnityEngine.UI.Image>();
+                                if (objImg != null) { var objColor = objImg.color; objColor.a = valueBeforeChange.x; objImg.color = objColor; }
                             });
                         }
                     }
@@ -116,7 +118,7 @@ public static class LTAnimationController
                     }
                     else if (LTData.AnimationTypeEnum == AnimationType.LocalRotate)
                     {
-                        obj.transform.eulerAngles = valueBeforeChange;
+                        obj.transform.localEulerAngles = valueBeforeChange;
                     }
                     else if (LTData.AnimationTypeEnum == AnimationType.Scale)
                     {
@@ -185,6 +187,7 @@ public static class LTAnimationController
         if (OnInitialize != null) { OnInitialize(); }
         float doneTime = 0f;
         bool isAnim = false;
+        bool ignoreTimeScale = false;
         for (int i = 0; i < LTSOData.Length; i++)
         {
             if (LTSOData[i] == null) { continue; }
@@ -193,7 +196,7 @@ public static class LTAnimationController
             {
                 //Wait until finish
                 var currDoneTime = LTData.StartDelay + LTData.Duration;
-                if (currDoneTime > doneTime) { doneTime = currDoneTime; }
+                if (currDoneTime > doneTime) { doneTime = currDoneTime; ignoreTimeScale = LTData.IgnoreTimeScale; }
                 //Do on Start Animating Event
                 if (!isAnim)
                 {
@@ -210,7 +213,7 @@ public static class LTAnimationController
          {
              //Do on Done Animating Event
              if (obj != null) { if (OnDoneAnimtaing != null) { OnDoneAnimtaing(); } }
-         });
+         }).setIgnoreTimeScale(ignoreTimeScale);
     }
 
     public static void AnimateArrayWithEvents(GameObject obj,
@@ -224,6 +227,7 @@ public static class LTAnimationController
         if (OnInitialize != null) { OnInitialize(); }
         float doneTime = 0f;
         bool isAnim = false;
+        bool ignoreTimeScale = false;
         for (int i = 0; i < LTSOData.Length; i++)
         {
             if (LTSOData[i] == null) { continue; }
@@ -232,12 +236,12 @@ public static class LTAnimationController
             {
                 //Wait until finish
                 var currDoneTime = LTData.StartDelay + LTData.Duration;
-                if (currDoneTime > doneTime) { doneTime = currDoneTime; }
+                if (currDoneTime > doneTime) { doneTime = currDoneTime; ignoreTimeScale = LTData.IgnoreTimeScale; }
                 //Do on Start Animating Event
                 if (!isAnim)
                 {
                     isAnim = true;
-                    if (obj != null) { LeanTween.delayedCall(LTData.StartDelay, () => { if (OnStartAnimating != null) { OnStartAnimating(); } }); }
+                    if (obj != null) { LeanTween.delayedCall(LTData.StartDelay, () => { if (OnStartAnimating != null) { OnStartAnimating(); } }).setIgnoreTimeScale(LTData.IgnoreTimeScale); }
                 }
 
                 //Animate
@@ -249,7 +253,7 @@ public static class LTAnimationController
         {
             //Do on Done Animating Event
             if (obj != null) { if (OnDoneAnimting != null) { OnDoneAnimting(); } }
-        });
+        }).setIgnoreTimeScale(ignoreTimeScale);
     }
 
     static Vector3 ValueTo(GameObject obj, LTAnimationData LTdata)
@@ -306,7 +310,7 @@ public static class LTAnimationController
             }
             else if (LTdata.AnimationTypeEnum == AnimationType.LocalRotate)
             {
-                return obj.transform.eulerAngles;
+                return obj.transform.localEulerAngles;
             }
             else if (LTdata.AnimationTypeEnum == AnimationType.Scale)
             {
@@ -372,8 +376,8 @@ public static class LTAnimationController
         }
         else if (LTdata.AnimationTypeEnum == AnimationType.LocalRotate)
         {
-            valueBeforeChange = obj.transform.eulerAngles;
-            if (LTdata.ValueFromUsedEnum != ValueUsed.CurrentObjValue && isChangeObjectValue) { obj.transform.eulerAngles = LTdata.ValueFrom; }
+            valueBeforeChange = obj.transform.localEulerAngles;
+            if (LTdata.ValueFromUsedEnum != ValueUsed.CurrentObjValue && isChangeObjectValue) { obj.transform.localEulerAngles = LTdata.ValueFrom; }
         }
         else if (LTdata.AnimationTypeEnum == AnimationType.Scale)
         {

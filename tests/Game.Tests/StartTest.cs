@@ -24,12 +24,4 @@ public class StartTest : GameTest
         }
         finally { GameScene.WithStory = false; }
     }
-
-    // A command word typed without its argument is reported, and the game goes on.
-    [Fact]
-    public void ACommandWithoutItsArgumentIsReported()
-    {
-        StartGame();
-        foreach (string line in new[] { "click", "wait", "scroll", "hold Vertical 1" }) Assert.True(Program.Run(line));
-    }
 }

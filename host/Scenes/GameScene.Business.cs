@@ -49,8 +49,8 @@ public static partial class GameScene
         // The card's on/off buttons also show the choice: the prefab's own persistent calls TurnMenu(true) / TurnMenu(false).
         var card = Menus.UImenuMakananPrefab;
         card.pressedBtnColor = new Color(1f, 0.8f, 0.2f);
-        card.onMenuButton.onClick.AddListener(Call(card.gameObject, true, card.TurnMenu).Invoke);
-        card.offMenuButton.onClick.AddListener(Call(card.gameObject, false, card.TurnMenu).Invoke);
+        Call(card.onMenuButton, true, card.TurnMenu);
+        Call(card.offMenuButton, false, card.TurnMenu);
     }
 
     // A menu names every stock the cart keeps (0 where it needs none): the cart reads each one for every bowl.
@@ -361,19 +361,24 @@ public static partial class GameScene
     }
 
     // A persistent call with an argument, as the inspector stores one on a button: it belongs to its object,
-    // so a copy of the prefab calls its own copy of the target.
+    // so a copy of the prefab calls its own copy of the target. A listener added to the prefab's button is not
+    // copied (Unity copies only the persistent calls), so each copy hooks its own button when it wakes.
     public class PersistentCall : MonoBehaviour
     {
+        public Button button;
         public bool argument;
         public MonoBehaviour target;
         public string method;
 
+        void Awake() => button.onClick.AddListener(Invoke);
+
         public void Invoke() => target.GetType().GetMethod(method).Invoke(target, new object[] { argument });
     }
 
-    static PersistentCall Call(GameObject owner, bool argument, System.Action<bool> method)
+    static PersistentCall Call(Button button, bool argument, System.Action<bool> method)
     {
-        var call = owner.AddComponent<PersistentCall>();
+        var call = button.gameObject.AddComponent<PersistentCall>();
+        call.button = button;
         call.argument = argument;
         call.target = (MonoBehaviour)method.Target;
         call.method = method.Method.Name;

@@ -211,6 +211,22 @@ public class BusinessTests : BusinessTest
         Assert.Empty(Exceptions);
     }
 
+    // A chair made without the not-placed warning (the canvas is optional) lands and is picked up (E).
+    [Fact]
+    public void AChairWithoutItsWarningCanvasLandsAndIsPickedUp()
+    {
+        Open();
+        var chair = PlaceChair(ByTheCart);
+        chair.notPlacedCorrectlyCanvas = null;
+        Run(0.5f);
+        Assert.Equal(ChairState.Standby, chair.State);
+        Look(ByTheCart + new Vector3(0f, 0f, -2f), ByTheCart + new Vector3(0f, 0.5f, 0f));
+        Press(KeyCode.E);
+        Run(0.5f);
+        Assert.Same(Player.heldItemParent, chair.transform.parent);
+        Assert.Empty(Exceptions);
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]

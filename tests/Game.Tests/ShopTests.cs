@@ -39,6 +39,9 @@ public class ShopTests : GameTest
         Game.ReduceCurrencyBasedOnType(MoneyType.Money, 2000f);
         Game.ReduceCurrencyBasedOnType(MoneyType.SpecialToken, 5f);
         Game.ReduceCurrencyBasedOnType(MoneyType.Gold, 10f);
+        Game.AddCurrencyBasedOnType(MoneyType.Gem, 7f);
+        Game.ReduceCurrencyBasedOnType(MoneyType.Gem, 2f);
+        Assert.Equal(5f, Game.GetCurrencyBasedOnType(MoneyType.Gem));
         Assert.Equal(10000f, Game.GetCurrencyBasedOnType(MoneyType.Coin));
         Assert.Equal(10000f, Game.GetCurrencyBasedOnType(MoneyType.Normal));
         Assert.Equal("Lp10.000", Hud.moneyText.text);
@@ -134,6 +137,20 @@ public class ShopTests : GameTest
         Assert.Equal("9", Card(0, 0).stockText.text);
     }
 
+    // A save from before the shop dropped an item still lists that item's stock: the other stocks come back.
+    [Fact]
+    public void ASavedStockOfAnItemTheShopNoLongerSellsLeavesTheOthersRestored()
+    {
+        StartGame();
+        Game.SpecialToken = 10;
+        Press(KeyCode.Tab);
+        Run(0.5f);
+        Engine.Click(Card(0, 1).buttonShop);
+        GameScene.Shop.shopUIContainer[0].shopStocks[0].shopData = Kit.Asset<ShopItemObject>("shop-lama", s => Kit.Set(s, "_itemID", "shop-lama"));
+        Restart();
+        Assert.Equal(4, Stock("set-kardus"));
+    }
+
     [Theory]
     [InlineData(0, 1000f, 0)]
     [InlineData(1, 0f, 5)]
@@ -157,6 +174,7 @@ public class ShopTests : GameTest
     public void VendorSellsTheItemAtItsSpawnPoint()
     {
         StartGame();
+        Random.InitState(1);
         Game.Money = 10000f;
         Face("BoxVendor");
         Assert.Equal("Buy Box", GameScene.Player.interactionNameText.text);
@@ -165,7 +183,7 @@ public class ShopTests : GameTest
         Assert.Equal(7000f, (float)Game.Money);
         var box = Assert.Single(Items());
         Assert.Equal("kardus(Clone)", box.name);
-        var points = GameObject.Find("BoxVendorSpawn").GetComponentsInChildren<Transform>();
+        var points = GameObject.Find("BoxVendorSpawn").transform.Cast<Transform>();   // its points, not the holder itself
         Assert.Contains(points, p => Mathf.Abs(p.position.x - box.position.x) < 0.01f && Mathf.Abs(p.position.z - box.position.z) < 0.01f);
         Assert.Empty(Exceptions);
     }

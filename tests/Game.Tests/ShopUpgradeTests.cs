@@ -97,6 +97,23 @@ public class ShopUpgradeTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // A stand open only in its hours (06:00-22:00, as a designer may set it) stays sold out while its hours go on.
+    [Fact]
+    public void ATimeLimitedStandStaysSoldOutInItsHours()
+    {
+        StartGame();
+        var stand = Stand("cook-2");
+        stand.isAvailableAllTheTime = false;
+        stand.timeStartAvailable = 6f;
+        stand.timeStopAvailable = 22f;
+        stand.gameObject.SetActive(false);
+        stand.gameObject.SetActive(true);   // OnEnable: it follows the clock
+        Buy("cook-2");
+        AssertSoldOut(stand, true);
+        Run(1.5f);
+        AssertSoldOut(stand, true);
+    }
+
     [Fact]
     public void StandShowsItsPriceAndRefusesWithoutEnoughMoney()
     {

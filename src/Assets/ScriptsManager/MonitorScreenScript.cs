@@ -50,6 +50,7 @@ public class MonitorScreenScript : InteractableRaycastBaseClass
     {
         base.Interact();
         TurnTV(!isOn);
+        audioSource.Play();
     }
 
     public void TurnTV(bool turnOn)

@@ -544,6 +544,11 @@ public class GerobakSystem : MonoBehaviour
 
         stock.currStockAmount += amountAdded;
 
+        if (stock.currStockAmount > stock.maxStock)
+        {
+            stock.currStockAmount = stock.maxStock;
+        }
+
         StockMasukSuccess(stock);
 
         onStockAdded?.Invoke(type, amountAdded);

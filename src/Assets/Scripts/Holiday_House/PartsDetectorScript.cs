@@ -244,7 +244,7 @@ public class PartsDetectorScript : MonoBehaviour
             else if (!other.CompareTag("Table"))
             {
                 var equipment = other.GetComponent<EquipmentEffectScript>();
-                if (equipment != null)
+                if (equipment != null && waitingTimeBonuses.Concat(eatingTimeBonuses).Concat(ratingBonuses).Any(x => x.obj == equipment.gameObject))
                 {
                     equipment.IsPartOfSet = false;
 

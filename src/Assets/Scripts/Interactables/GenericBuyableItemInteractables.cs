@@ -99,7 +99,7 @@ public class GenericBuyableItemInteractables : InteractableRaycastBaseClass
                     if (coll.enabled == false)
                     {
                         coll.enabled = true;
-                        canvas.gameObject.SetActive(true);
+                        if (canvas != null) canvas.gameObject.SetActive(true);
                     }
                 }
                 else
@@ -107,7 +107,7 @@ public class GenericBuyableItemInteractables : InteractableRaycastBaseClass
                     if (coll.enabled)
                     {
                         coll.enabled = false;
-                        canvas.gameObject.SetActive(false);
+                        if (canvas != null) canvas.gameObject.SetActive(false);
                     }
                 }
             }
@@ -118,7 +118,7 @@ public class GenericBuyableItemInteractables : InteractableRaycastBaseClass
                     if (coll.enabled == false)
                     {
                         coll.enabled = true;
-                        canvas.gameObject.SetActive(true);
+                        if (canvas != null) canvas.gameObject.SetActive(true);
                     }
                 }
                 else
@@ -126,7 +126,7 @@ public class GenericBuyableItemInteractables : InteractableRaycastBaseClass
                     if (coll.enabled)
                     {
                         coll.enabled = false;
-                        canvas.gameObject.SetActive(false);
+                        if (canvas != null) canvas.gameObject.SetActive(false);
                     }
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -8,7 +9,7 @@ public class GenericBuyableItemSpawnPointsScript : MonoBehaviour
     private Transform[] spawnPoints;
     private void Start()
     {
-        spawnPoints = transform.GetComponentsInChildren<Transform>();
+        spawnPoints = transform.GetComponentsInChildren<Transform>().Where(t => t != transform).ToArray();
     }
 
     public Transform GetRandomSpawnPoint()

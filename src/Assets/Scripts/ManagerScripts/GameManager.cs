@@ -444,6 +444,7 @@ public class GameManager : SceneInstance<GameManager>
             MoneyType.Lp => (float)SceneInstance<GameManager>.Instance.Money,
             MoneyType.SpecialToken => (int)SceneInstance<GameManager>.Instance.SpecialToken,
             MoneyType.Gold => (int)SceneInstance<GameManager>.Instance.Gold,
+            MoneyType.Gem => SceneInstance<GameManager>.Instance.GemAmount,
             _ => 0f,
         };
     }

@@ -247,7 +247,9 @@ public class ShopUIScript : MonoBehaviour
         
         for (int i = 0; i < saveStocks.Count; i++)
         {
-            listStocks.Find(x => x.shopData.ItemID == saveStocks[i].itemID).stockAmount = saveStocks[i].stockAmount;
+            var stock = listStocks.Find(x => x.shopData.ItemID == saveStocks[i].itemID);
+            if (stock != null)
+                stock.stockAmount = saveStocks[i].stockAmount;
         }
     }
 

@@ -175,7 +175,7 @@ public class ChairScript : MonoBehaviour
                 {
                     State = ChairState.Standby;
 
-                    if (notPlacedCorrectlyCanvas.activeSelf)
+                    if (notPlacedCorrectlyCanvas != null && notPlacedCorrectlyCanvas.activeSelf)
                     {
                         _canvasAnim.AnimationClose(null, null, delegate
                         {
@@ -260,7 +260,8 @@ public class ChairScript : MonoBehaviour
         }
 
         LeanTween.cancel(gameObject);
-        notPlacedCorrectlyCanvas.gameObject.SetActive(false);
+        if (notPlacedCorrectlyCanvas != null)
+            notPlacedCorrectlyCanvas.gameObject.SetActive(false);
     }
 
     public void Hovered()

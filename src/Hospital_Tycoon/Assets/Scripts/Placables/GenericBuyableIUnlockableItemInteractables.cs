@@ -79,7 +79,7 @@ public class GenericBuyableIUnlockableItemInteractables : InteractableRaycastBas
     private void CheckTime(int hour, int minute, float timeOfDay)
     {
         //--------Check time available-----
-        if (!isAvailableAllTheTime)
+        if (!isAvailableAllTheTime && !soldOutObj.activeSelf)
         {
             //Kalo start time nya lebih kecil dari stop time nya
             if(timeStartAvailable < timeStopAvailable)
@@ -89,7 +89,7 @@ public class GenericBuyableIUnlockableItemInteractables : InteractableRaycastBas
                     if (!coll.enabled)
                     {
                         coll.enabled = true;
-                        canvas.gameObject.SetActive(true);
+                        if (canvas != null) canvas.gameObject.SetActive(true);
                     }
                 }
                 else
@@ -97,7 +97,7 @@ public class GenericBuyableIUnlockableItemInteractables : InteractableRaycastBas
                     if (coll.enabled)
                     {
                         coll.enabled = false;
-                        canvas.gameObject.SetActive(false);
+                        if (canvas != null) canvas.gameObject.SetActive(false);
                     }
                 }
             }
@@ -108,7 +108,7 @@ public class GenericBuyableIUnlockableItemInteractables : InteractableRaycastBas
                     if (!coll.enabled)
                     {
                         coll.enabled = true;
-                        canvas.gameObject.SetActive(true);
+                        if (canvas != null) canvas.gameObject.SetActive(true);
                     }
                 }
                 else
@@ -116,7 +116,7 @@ public class GenericBuyableIUnlockableItemInteractables : InteractableRaycastBas
                     if (coll.enabled)
                     {
                         coll.enabled = false;
-                        canvas.gameObject.SetActive(false);
+                        if (canvas != null) canvas.gameObject.SetActive(false);
                     }
                 }
             }
@@ -176,6 +176,6 @@ public class GenericBuyableIUnlockableItemInteractables : InteractableRaycastBas
             }   
         }
         coll.enabled = false;
-        canvas.gameObject.SetActive(false);
+        if (canvas != null) canvas.gameObject.SetActive(false);
     }
 }

@@ -34,7 +34,7 @@ public class PlayerInteractScript : MonoBehaviour
     {
         var triggerEvent = other.GetComponent<TriggerEventBaseClass>();
 
-        if (triggerEvent != null && _currentTriggerEvent != null)
+        if (triggerEvent != null && _currentTriggerEvent == triggerEvent)
         {
             if (_currentTriggerEvent.isInteractionToggleEnter && HasEntered)
             {

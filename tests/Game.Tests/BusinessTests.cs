@@ -157,6 +157,7 @@ public class BusinessTests : BusinessTest
     public void OpenCloseTriggerClosesTheStallAndSendsWaitingCustomersAway()
     {
         Open();
+        Spawner.customerPrefabs[0].orderBeverageChance = 100f;
         var cust = SeatedCustomer(PlaceChair(ByTheCart));
         PlayerBody.transform.position = Cart.interactionTriggerBukaTutup.transform.position;
         Run(0.2f);
@@ -164,8 +165,11 @@ public class BusinessTests : BusinessTest
         Assert.True(Cart.isClosedInteraction);
         Assert.Equal(CustomerState.Exit, cust.State);
         Assert.True(Cart.interactionTriggerBukaTutup.objectsToActivateWhenClosed[0].activeSelf);
-        Run(25f);
+        Run(6f);   // past the drink order's delay: a customer who leaves orders none
+        Assert.False(cust.isOrderBeverage || cust.timerCanvas.beveragePanel.gameObject.activeSelf);
+        Run(19f);
         Assert.Empty(Spawner.spawnedCustomers);
+        Assert.Empty(Exceptions);
         Press(KeyCode.F);
         Assert.False(Cart.isClosedInteraction);
     }

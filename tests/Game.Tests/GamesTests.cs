@@ -443,6 +443,7 @@ public class GamesTests : GameTest
         bin.spawnChancePercent = 100f;
         var radio = ItemOf(bin.rewardsList.Single(r => r.rewardEnum == RewardEnum.Prefab).objectPrefab);
         LookAt(bin);
+        Assert.Equal("Search the bin", GameScene.Player.interactionNameText.text);
 
         for (int day = 0; day < 2; day++)
         {

@@ -62,6 +62,15 @@ public class PlayerZoneTests : PlayerTest
         Assert.Empty(Exceptions);
     }
 
+    [Fact]
+    public void LeavingOneZoneKeepsTheZoneThePlayerStillStandsIn()
+    {
+        StartGame();
+        GameScene.PlayerBody.transform.position = new Vector3(2.5f, 0f, -1.5f);
+        Walk(0f, 0.6f);   // through the robot's talk zone into the guard's, next to it
+        Assert.Same(GameScene.SatpamQuest.interactionTrigger.GetComponent<OnTriggerEnterNPCQuest>(), Interact.CurrentTriggerEvent);
+    }
+
     [Theory]
     [InlineData(19f, 23f, 20f, 23.5f)]
     [InlineData(22f, 2f, 1f, 12f)] // a window over midnight

@@ -140,6 +140,19 @@ public class TroubleFlyTests : BusinessTest
         return aura;
     }
 
+    [Fact]
+    public void AFlyFindsTheCustomerWhereHeSitsDown()
+    {
+        Open();
+        Spawner.lalatSpawnChance = 100f;
+        foreach (var c in Spawner.customerPrefabs[0].customerPrefab)
+            c.GetComponent<CustomerNPCScript>().sitPositionOffset = new Vector3(1f, 0f, 0f);   // the seat is a metre off the chair's point
+        Restock();
+        var cust = SeatedCustomer(PlaceChair(ByTheCart));
+        Until(() => cust.State == CustomerState.Eat, 40f, "the customer did not sit to eat");
+        Until(() => cust.isLalatAttach, 15f, "the fly did not land");
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]

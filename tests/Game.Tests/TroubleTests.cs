@@ -109,6 +109,24 @@ public class TroubleTests : TroubleTest
     }
 
     [Fact]
+    public void ThiefLeavesWhenThePlayerPicksUpTheItemHeIsAfter()
+    {
+        StartGame();
+        var target = GameScene.ThiefTargets[0].position;
+        var item = Place(GameScene.Battery.Prefab, target + new Vector3(1.5f, 0f, 0f));
+        item.AddComponent<SphereCollider>().radius = 0.2f;   // an item of two colliders
+        var thief = Due<ThiefNPCScript>(Game.npcSpawner.thiefSpawnData);
+        thief.transform.position = target + new Vector3(6f, 0f, 0f);
+        Run(0.5f);
+        Face(item.transform.position + Vector3.up * 0.2f, 1f);
+        Press(KeyCode.E);
+        Run(0.5f);
+        Assert.Equal(ThiefState.Exit, thief.State);
+        Assert.Same(Player.heldItemParent, item.transform.parent);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
     public void ThiefWhoGetsAwayTakesTheItemWithHim()
     {
         StartGame();

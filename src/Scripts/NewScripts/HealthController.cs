@@ -90,7 +90,7 @@ public class HealthController : MonoBehaviour
 
     public void ReduceHealth(float reduce)
     {
-        if(canTakeDmg) {
+        if(canTakeDmg && !isDead) {
             Health -= reduce;
 
             if(Health <= 0 && !isDead) {

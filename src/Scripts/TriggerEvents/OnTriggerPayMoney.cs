@@ -63,7 +63,8 @@ public class OnTriggerPayMoney : TriggerEventBaseClass
             _payText.SetStringText(new string[] { TextFormat.CurrencyDigit(_money) + " Gold", TextFormat.CurrencyDigit(_money) + " Gold" });
         }
         
-        moneyIcon.sprite = SceneInstance<GameManager>.Instance.GetCurrencyImage(type);
+        if (SceneInstance<GameManager>.Instance != null)
+            moneyIcon.sprite = SceneInstance<GameManager>.Instance.GetCurrencyImage(type);
 
         foreach (GameObject text in _progressText)
         {

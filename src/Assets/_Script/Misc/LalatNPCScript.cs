@@ -78,6 +78,9 @@ public class LalatNPCScript : MonoBehaviour
 
     void Update()
     {
+        if(!hc.isDead && lalatState == HantuState.MoveToTargetNPC && nmAgent.isOnNavMesh)
+            nmAgent.SetDestination(targetNPCPos);
+
         if(!hc.isDead && lalatState == HantuState.MoveToTargetNPC && Vector3.Distance(new Vector3(transform.position.x, 1, transform.position.z), new Vector3(targetNPCPos.x, 1, targetNPCPos.z)) <= targetMinDist)
         {
             nmAgent.enabled = false;

@@ -361,9 +361,9 @@ public class CustomerNPCScript : MonoBehaviour
                     KaburGakBayar(earnedMoney);
                 }
                 else {
-                    Exit(false, true);
-
                     reactionCanvas.gameObject.SetActive(true);
+
+                    Exit(false, true);
 
                     reactionCanvas.SetBayar(earnedMoney, chosenMenu.payCustomerMoneyType);
 
@@ -490,6 +490,9 @@ public class CustomerNPCScript : MonoBehaviour
 
     void OrderMinuman() {
         LeanTween.delayedCall(UnityEngine.Random.Range(randomOrderBeverageDelay.x, randomOrderBeverageDelay.y), () => {
+            if(State == CustomerState.Exit)
+                return;
+
             if(UnityEngine.Random.Range(1, 100) < orderBeverageChance && !SceneInstance<GameManager>.Instance.isInTutorial)
             {
                 currBeverageData = beverageDatas[UnityEngine.Random.Range(0, beverageDatas.Length)];

@@ -163,7 +163,8 @@ public class ThiefNPCScript : MonoBehaviour
                     return;
                 }
 
-                scannedItems.Add(other.gameObject);
+                if (!scannedItems.Contains(other.gameObject))
+                    scannedItems.Add(other.gameObject);
             
                 if (scannedItems.Count >= maxItemScannedBeforeStealing)
                 {

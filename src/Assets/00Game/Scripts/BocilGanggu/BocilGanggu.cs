@@ -77,6 +77,12 @@ public class BocilGanggu : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        if (SceneInstance<GameManager>.Instance)
+            SceneInstance<GameManager>.Instance.dayNightManager.timeChanged.RemoveListener(CheckTime);
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -50,7 +50,7 @@ public class CustomerReactionCanvasScript : MonoBehaviour
         }
         else if (type == MoneyType.Gem)
         {
-            bayarText.text = "Lp" + ConvertNumber(jumlah);
+            bayarText.text = "Gem " + ConvertNumber(jumlah);
         }
     }
 

@@ -166,6 +166,9 @@ public class SatpamScript : KaryawanScript
             {
                 if(currentState == SatpamState.RunToBomber || currentState == SatpamState.HitBomber || currentState == SatpamState.WalkBack)
                 {
+                    if(currentState == SatpamState.HitBomber)
+                        currentState = SatpamState.WalkBack;
+
                     if(isWorkTime)
                     {
                         nmAgent.SetDestination(idlePos.position);

@@ -256,7 +256,7 @@ public static partial class GameScene
 
         var bakso = Kit.Ui("Bakso", t);
         bakso.tag = "Player";
-        bakso.AddComponent<Rigidbody2D>();
+        bakso.AddComponent<Rigidbody2D>().gravityScale = 0f;
         Kit.Add<BoxCollider2D>(bakso, b =>
         {
             b.isTrigger = true;
@@ -272,8 +272,8 @@ public static partial class GameScene
             FlyGame.spawnPos[i].localPosition = corners[i];
         }
 
-        var fly = Target("Fly", ShootingTargetEnum.Fly, 1, 3f);
-        var bomb = Target("FlyBomb", ShootingTargetEnum.Bomb, 0, 6f);
+        var fly = Target("Fly", ShootingTargetEnum.Fly, 1, 180f);
+        var bomb = Target("FlyBomb", ShootingTargetEnum.Bomb, 0, 360f);
         FlyGame.stages = new List<ShootingStage>
         {
             new ShootingStage { enterScoreReq = 0, waveTime = 4f, minSpawnQuantity = 2, maxSpawnQuantity = 4, speedMultiplier = 1f,

@@ -260,7 +260,7 @@ public static partial class GameScene
             new GenericGiveItemChangeExecution { genericGiveItem = robotGive, isChangeIsInteractible = true, changeIsInteractible = true,
                 isChangeOverrideBuildItem = true, buildItems = new[] { Baterai } },
         };
-        robot1.finishQuest = new BaseQuestExecution[] { new QuestInstantiateExecution { objectToSpawn = RobotReward, parent = RewardSpot, addedLocalPos = new Vector3(0f, 0.5f, 0f) } };
+        robot1.finishQuest = new BaseQuestExecution[] { new QuestInstantiateExecution { objectToSpawn = RobotReward, parent = RewardSpot, attachToParent = true, addedLocalPos = new Vector3(0f, 0.5f, 0f) } };
         robot1.onDayStartExecution = new BaseQuestExecution[] { dayNight };
         robot1.onNightStartExecution = new BaseQuestExecution[] { dayNight };
         RobotStory = Kit.Make<RobotSideQuestSceneInstance>("RobotSideQuest", side, s =>

@@ -293,6 +293,30 @@ public class GamesTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    [Fact]
+    public void FlyGameFliesKeepTheirSpeedAtAnyFrameRateAndTheScoreShowsThroughALanguageChange()
+    {
+        StartGame();
+        Random.InitState(21);
+        var game = GameScene.FlyGame;
+        Game.Money = 10000f;
+        UseMachine(GameScene.FlyMachine);
+        Assert.True(Click("FlyPlay"));
+        ShootingTargetScript fly = null;
+        Engine.RunUntil(() => (fly = game.targetParent.GetComponentsInChildren<ShootingTargetScript>().FirstOrDefault(t => t.targetEnum == ShootingTargetEnum.Fly)) != null, 10f, Frame);
+        var from = fly.transform.position;
+        Engine.Run(0.5f, 1f / 30f);
+        var half = fly.transform.position;
+        Engine.Run(0.5f, 1f / 120f);
+        Assert.Equal(Vector3.Distance(from, half), Vector3.Distance(half, fly.transform.position), 1);
+
+        for (int i = 0; i < 100 && game.scoreText.text != "2"; i++) { Click("Fly(Clone)"); Run(0.1f); }
+        Press(KeyCode.Escape);
+        foreach (var button in new[] { "Settings", "Language", "CloseSettings", "Resume" }) Assert.True(Click(button));
+        for (int i = 0; i < 600 && game.isPlaying; i++) { Click("Fly(Clone)"); Run(0.1f); }
+        Assert.Equal("10", game.scoreText.text);
+    }
+
     static void OpenGacha()
     {
         if (!GameScene.Gacha.gameObject.activeInHierarchy) Press(KeyCode.Tab);

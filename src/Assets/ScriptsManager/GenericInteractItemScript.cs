@@ -23,7 +23,7 @@ public class GenericInteractItemScript : InteractableRaycastBaseClass
         EnableInteract(true);
         if (SceneInstance<GameManager>.Instance)
         {
-            SceneInstance<GameManager>.Instance.dayNightManager.OnDayStartEvent.AddListener(() => EnableInteract(true));
+            SceneInstance<GameManager>.Instance.dayNightManager.OnDayStartEvent.AddListener(EnableInteractOnDayStart);
         }
     }
 
@@ -31,13 +31,18 @@ public class GenericInteractItemScript : InteractableRaycastBaseClass
     {
         if (SceneInstance<GameManager>.Instance)
 		{
-            SceneInstance<GameManager>.Instance.dayNightManager.OnDayStartEvent.RemoveListener(() => EnableInteract(true));
+            SceneInstance<GameManager>.Instance.dayNightManager.OnDayStartEvent.RemoveListener(EnableInteractOnDayStart);
         }
     }
 
     public void EnableInteract(bool isInteractable)
     {
         isCollected = !isInteractable;
+    }
+
+    void EnableInteractOnDayStart()
+    {
+        EnableInteract(true);
     }
 
     public override void Interact()
@@ -53,7 +58,7 @@ public class GenericInteractItemScript : InteractableRaycastBaseClass
                 spawnRate = -1
             };
 
-            if (Random.Range(0, 100) <= spawnChancePercent)
+            if (Random.Range(0, 100) < spawnChancePercent)
             {
                 float total = 0f;
 

@@ -149,7 +149,7 @@ public class GenericCasinoSystem : MonoBehaviour
     {
         for (int i = casinoItem.Length - 1; i > 0; i--)
         {
-            int r=UnityEngine.Random.Range(0,i);
+            int r=UnityEngine.Random.Range(0,i + 1);
             var temp = casinoItem[i];
             casinoItem[i] = casinoItem[r];
             casinoItem[r] = temp;

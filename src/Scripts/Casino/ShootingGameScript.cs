@@ -104,7 +104,7 @@ public class ShootingGameScript : GenericArcadeGame
         ShootingStage stage = stages[currStage];
         targetSpawns = new List<TargetSpawnTime>();
 
-        int spawnQuantity = UnityEngine.Random.Range(stage.minSpawnQuantity, stage.maxSpawnQuantity);
+        int spawnQuantity = UnityEngine.Random.Range(stage.minSpawnQuantity, stage.maxSpawnQuantity + 1);
 
         float totalChance = 0;
         foreach(LalatSpawn lalatSpawn in stage.LalatList)
@@ -227,7 +227,7 @@ public class ShootingGameScript : GenericArcadeGame
     {
         if(isPlaying)
         {
-            scoreText.text = scoreText.text.Replace(currScore.ToString(), newScore.ToString());
+            scoreText.SetStringText(newScore.ToString());
             currScore = newScore;
             if(currScore >= maxScore)
             {

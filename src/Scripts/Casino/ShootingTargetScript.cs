@@ -43,7 +43,7 @@ public class ShootingTargetScript : MonoBehaviour
 
     private void Update()
     {
-        transform.position = transform.position + (destination - transform.position).normalized * currSpeed;
+        transform.position = Vector3.MoveTowards(transform.position, destination, currSpeed * Time.deltaTime);
         if(Vector3.Distance(transform.position, destination) <= 5 && targetEnum == ShootingTargetEnum.Bomb)
         {
             Despawn();

@@ -92,6 +92,17 @@ namespace UnityEngine
             P.oneShots.Add(clip.length);
         }
 
+        // As Unity: a new object at the point plays the clip and is destroyed when it has played out.
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var go = new GameObject("One shot audio");
+            go.transform.position = position;
+            var source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.Play();
+            Object.Destroy(go, clip.length);
+        }
+
         // Each frame (real time, as audio ignores timeScale): play on becoming active if playOnAwake, stop when disabled,
         // end clips that have played out.
         static void Tick()

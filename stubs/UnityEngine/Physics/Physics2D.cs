@@ -6,6 +6,9 @@ namespace UnityEngine
 {
     public class Rigidbody2D : Component
     {
+        [SerializeField] float m_GravityScale = 1f;
+
+        public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
     }
 
     public class Collider2D : Behaviour

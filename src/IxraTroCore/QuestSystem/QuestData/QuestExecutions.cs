@@ -252,6 +252,7 @@ public class QuestInstantiateExecution : BaseQuestExecution
 
         obj.transform.localPosition += addedLocalPos;
         obj.transform.localEulerAngles += addedLocalEularRot;
+        if (!attachToParent) obj.transform.SetParent(null);
     }
 }
 

@@ -49,7 +49,15 @@ public class QuestJournal : MonoBehaviour
             }
             else if (!cardNameDB.ContainsKey(questNPC.QuestID))
             {
-                cardNameDB.Add(questNPC.QuestID, questNPC.NextQuestID);
+                if (cardNameDB.ContainsKey(questNPC.NextQuestID))
+                {
+                    cardNameDB.Add(questNPC.QuestID, cardNameDB[questNPC.NextQuestID]);
+                    cardNameDB.Remove(questNPC.NextQuestID);
+                }
+                else
+                {
+                    cardNameDB.Add(questNPC.QuestID, questNPC.NextQuestID);
+                }
             }
 
             card.AssignCard(questNPC, data, this);

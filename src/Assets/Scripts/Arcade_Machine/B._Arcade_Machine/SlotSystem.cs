@@ -143,7 +143,7 @@ public class SlotSystem : GenericArcadeGame
         //Pitty Guaranteed Free Spin
         if (pitySystem == null || !pitySystem.GetGuaranteed(slotRewardsList, out choosenReward))
         {
-            if (UnityEngine.Random.Range(0, 100) <= winningChance)
+            if (UnityEngine.Random.Range(0, 100) < winningChance)
             {
                 //Randomize winning slot based on spawn rate
                 float totalSpawnRate = 0;

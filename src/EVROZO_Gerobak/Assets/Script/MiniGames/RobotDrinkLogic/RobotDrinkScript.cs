@@ -383,6 +383,7 @@ public class RobotDrinkScript : KaryawanScript
             if (drinkItem.totalDrink > 0)
             {
                 BuildItem buildItem = System.Array.Find(drinkItemData, x => x.itemID == drinkItem.id);
+                if (buildItem == null) continue;
                 
                 if (drinkItemUIList.Count > 0 && idxUI < drinkItemUIList.Count)
                 {

@@ -419,7 +419,7 @@ public class PlayerScript : MonoBehaviour
         if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.forward), out hit, raycastDist, raycastLayers)) 
         {
             if (hit.transform.gameObject.layer == LayerMask.NameToLayer("Pickables") ||
-            hit.transform.CompareTag("InteractableRaycast") || hit.transform.CompareTag("PickableInteractable") || hit.transform.CompareTag("PaintRack"))
+                hit.transform.CompareTag("InteractableRaycast") || hit.transform.CompareTag("PickableInteractable") || hit.transform.CompareTag("PaintRack"))
             {
                 crosshair.color = Color.green;
                 interactButton.SetActive(true);

@@ -93,12 +93,13 @@ namespace UnityEngine
         }
 
         // As Unity: a new object at the point plays the clip and is destroyed when it has played out.
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
         {
             var go = new GameObject("One shot audio");
             go.transform.position = position;
             var source = go.AddComponent<AudioSource>();
             source.clip = clip;
+            source.volume = volume;
             source.Play();
             Object.Destroy(go, clip.length);
         }

@@ -75,7 +75,7 @@ public class CrateScript : MonoBehaviour
     {
         Instantiate(explosionEffect, transform.position, explosionEffect.transform.rotation);
         sfx.clip = crateBrokenSounds[Random.Range(0,crateBrokenSounds.Length)];
-        AudioSource.PlayClipAtPoint(sfx.clip, transform.position);
+        AudioSource.PlayClipAtPoint(sfx.clip, transform.position, sfx.volume);
         if (spawner != null)
         {
             spawner.currentCrates = null;

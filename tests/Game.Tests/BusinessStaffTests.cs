@@ -11,6 +11,9 @@ public class BusinessStaffTests : BusinessTest
     [Fact]
     public void TheClockRunsAndShowsNightAndDayComeAndStayingUpCounts()
     {
+        // A clock enabled before there is a game manager (at the start) waits for it instead of throwing.
+        new GameObject("Clock").AddComponent<TimeDisplay>();
+        Assert.Empty(Exceptions);
         Open();
         int nights = 0, days = 0;
         Time_.OnNightStartEvent.AddListener(() => nights++);
@@ -33,16 +36,6 @@ public class BusinessStaffTests : BusinessTest
         Assert.False(Time_.IsNight);
         Assert.Equal(1, days);
         Assert.Equal("06:00", Clock.text.text);
-    }
-
-    // A clock enabled in a scene that has no game manager (yet) waits for it instead of throwing.
-    [Fact]
-    public void AClockWithoutTheGameManagerDoesNotThrow()
-    {
-        Engine.LoadScene(Scenes.First);
-        Run(0.1f);
-        new GameObject("Clock").AddComponent<TimeDisplay>();
-        Assert.Empty(Exceptions);
     }
 
     [Theory]

@@ -182,8 +182,10 @@ public class BusinessTests : BusinessTest
         var table = UnityEngine.Object.Instantiate(TableItem.Prefab, PickableItems);
         table.transform.position = ByTheCart + new Vector3(1f, 0f, 0f);
         var chair = PlaceChair(ByTheCart);
+        chair.notPlacedCorrectlyCanvas = null;   // made without the not-placed warning (it is optional): lands, and is picked up at the end
         Spawner.customerPrefabs[0].orderBeverageChance = 100f;
         Run(0.5f);
+        Assert.Equal(ChairState.Standby, chair.State);
         Assert.Equal(new[] { 10f, 5f, 0.02f }, new[] { chair.AdditionalWaitingTimeBonus, chair.AdditionalEatingTimeBonus, chair.AdditionalRatingBonus });
         Assert.Equal("1", table.GetComponentInChildren<PartsDetectorScript>().chairAmountText[0].text);
         var stand = ByTheCart + new Vector3(0f, 0f, -3f);
@@ -212,18 +214,6 @@ public class BusinessTests : BusinessTest
         Assert.StartsWith("Lp", cust.reactionCanvas.bayarText.text);
         Assert.Equal(ChairState.Standby, chair.State);
         Until(() => cust == null, 30f, "the customer did not walk out");
-        Assert.Empty(Exceptions);
-    }
-
-    // A chair made without the not-placed warning (the canvas is optional) lands and is picked up (E).
-    [Fact]
-    public void AChairWithoutItsWarningCanvasLandsAndIsPickedUp()
-    {
-        Open();
-        var chair = PlaceChair(ByTheCart);
-        chair.notPlacedCorrectlyCanvas = null;
-        Run(0.5f);
-        Assert.Equal(ChairState.Standby, chair.State);
         Look(ByTheCart + new Vector3(0f, 0f, -2f), ByTheCart + new Vector3(0f, 0.5f, 0f));
         Press(KeyCode.E);
         Run(0.5f);

@@ -59,16 +59,12 @@ public class PlayerZoneTests : PlayerTest
         Walk(-90f, 0.6f);
         Press(KeyCode.F);
         Assert.Equal(2, rings);
-        Assert.Empty(Exceptions);
-    }
 
-    [Fact]
-    public void LeavingOneZoneKeepsTheZoneThePlayerStillStandsIn()
-    {
-        StartGame();
+        // Leaving one zone keeps the zone the player still stands in.
         GameScene.PlayerBody.transform.position = new Vector3(2.5f, 0f, -1.5f);
         Walk(0f, 0.6f);   // through the robot's talk zone into the guard's, next to it
         Assert.Same(GameScene.SatpamQuest.interactionTrigger.GetComponent<OnTriggerEnterNPCQuest>(), Interact.CurrentTriggerEvent);
+        Assert.Empty(Exceptions);
     }
 
     [Theory]

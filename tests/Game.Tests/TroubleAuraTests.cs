@@ -140,19 +140,6 @@ public class TroubleFlyTests : BusinessTest
         return aura;
     }
 
-    [Fact]
-    public void AFlyFindsTheCustomerWhereHeSitsDown()
-    {
-        Open();
-        Spawner.lalatSpawnChance = 100f;
-        foreach (var c in Spawner.customerPrefabs[0].customerPrefab)
-            c.GetComponent<CustomerNPCScript>().sitPositionOffset = new Vector3(1f, 0f, 0f);   // the seat is a metre off the chair's point
-        Restock();
-        var cust = SeatedCustomer(PlaceChair(ByTheCart));
-        Until(() => cust.State == CustomerState.Eat, 40f, "the customer did not sit to eat");
-        Until(() => cust.isLalatAttach, 15f, "the fly did not land");
-    }
-
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -161,6 +148,8 @@ public class TroubleFlyTests : BusinessTest
         Open();
         Spawner.lalatSpawnChance = 100f;
         Spawner.customerPrefabs[0].eatDuration = 12f;
+        foreach (var c in Spawner.customerPrefabs[0].customerPrefab)   // the fly finds him where he sits, a metre off the chair's point
+            c.GetComponent<CustomerNPCScript>().sitPositionOffset = new Vector3(1f, 0f, 0f);
         Restock();
         var cust = SeatedCustomer(PlaceChair(ByTheCart));
         Until(() => cust.State == CustomerState.Eat, 40f, "the customer did not sit to eat");

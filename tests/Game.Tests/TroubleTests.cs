@@ -105,17 +105,11 @@ public class TroubleTests : TroubleTest
         Run(3.5f);
         Assert.True(thief == null);
         Assert.True(item != null);
-        Assert.Empty(Exceptions);
-    }
 
-    [Fact]
-    public void ThiefLeavesWhenThePlayerPicksUpTheItemHeIsAfter()
-    {
-        StartGame();
-        var target = GameScene.ThiefTargets[0].position;
-        var item = Place(GameScene.Battery.Prefab, target + new Vector3(1.5f, 0f, 0f));
-        item.AddComponent<SphereCollider>().radius = 0.2f;   // an item of two colliders
-        var thief = Due<ThiefNPCScript>(Game.npcSpawner.thiefSpawnData);
+        // The next thief leaves when the player picks up the item he is after (an item of two colliders).
+        item.transform.position = target + new Vector3(1.5f, 0.6f, 0f);
+        item.AddComponent<SphereCollider>().radius = 0.2f;
+        thief = Due<ThiefNPCScript>(Game.npcSpawner.thiefSpawnData);
         thief.transform.position = target + new Vector3(6f, 0f, 0f);
         Run(0.5f);
         Face(item.transform.position + Vector3.up * 0.2f, 1f);

@@ -251,6 +251,17 @@ public class GamesTests : GameTest
 
         Assert.True(Click("FlyPlay"));
         Assert.Equal(9500f, Money);
+        // Flies keep their speed at any frame rate; the score shows through a language change.
+        ShootingTargetScript fly = null;
+        Engine.RunUntil(() => (fly = game.targetParent.GetComponentsInChildren<ShootingTargetScript>().FirstOrDefault(t => t.targetEnum == ShootingTargetEnum.Fly)) != null, 10f, Frame);
+        var from = fly.transform.position;
+        Engine.Run(0.5f, 1f / 30f);
+        var half = fly.transform.position;
+        Engine.Run(0.5f, 1f / 120f);
+        Assert.Equal(Vector3.Distance(from, half), Vector3.Distance(half, fly.transform.position), 1);
+        for (int i = 0; i < 100 && game.scoreText.text != "2"; i++) { Click("Fly(Clone)"); Run(0.1f); }
+        Press(KeyCode.Escape);
+        foreach (var button in new[] { "Settings", "Language", "CloseSettings", "Resume" }) Assert.True(Click(button));
         for (int i = 0; i < 600 && game.isPlaying; i++)
         {
             Click("Fly(Clone)");
@@ -258,6 +269,7 @@ public class GamesTests : GameTest
         }
 
         Assert.False(game.isPlaying);
+        Assert.Equal("10", game.scoreText.text);
         Assert.True(game.GameoverPanel.activeSelf);
         Assert.Equal("10", game.finalScoreText.text);
         var prize = game.gameRewards.Single(r => r.minScore == 10).rewards[0];
@@ -291,30 +303,6 @@ public class GamesTests : GameTest
         Assert.True(Click("FlyClaim"));
         Assert.Equal(9500f + game.gameRewards[0].rewards[0].currenctValue, Money);
         Assert.Empty(Exceptions);
-    }
-
-    [Fact]
-    public void FlyGameFliesKeepTheirSpeedAtAnyFrameRateAndTheScoreShowsThroughALanguageChange()
-    {
-        StartGame();
-        Random.InitState(21);
-        var game = GameScene.FlyGame;
-        Game.Money = 10000f;
-        UseMachine(GameScene.FlyMachine);
-        Assert.True(Click("FlyPlay"));
-        ShootingTargetScript fly = null;
-        Engine.RunUntil(() => (fly = game.targetParent.GetComponentsInChildren<ShootingTargetScript>().FirstOrDefault(t => t.targetEnum == ShootingTargetEnum.Fly)) != null, 10f, Frame);
-        var from = fly.transform.position;
-        Engine.Run(0.5f, 1f / 30f);
-        var half = fly.transform.position;
-        Engine.Run(0.5f, 1f / 120f);
-        Assert.Equal(Vector3.Distance(from, half), Vector3.Distance(half, fly.transform.position), 1);
-
-        for (int i = 0; i < 100 && game.scoreText.text != "2"; i++) { Click("Fly(Clone)"); Run(0.1f); }
-        Press(KeyCode.Escape);
-        foreach (var button in new[] { "Settings", "Language", "CloseSettings", "Resume" }) Assert.True(Click(button));
-        for (int i = 0; i < 600 && game.isPlaying; i++) { Click("Fly(Clone)"); Run(0.1f); }
-        Assert.Equal("10", game.scoreText.text);
     }
 
     static void OpenGacha()

@@ -270,16 +270,9 @@ public class PresentationTests : GameTest
         press.OnPointerUp(left);
         Run(0.2f);
         Assert.Equal(Vector3.one, button.localScale);
-        Assert.Empty(Exceptions);
-    }
 
-    // The animation helpers, as a designer may set them: a sprite fades without a RectTransform, a newer animation cancels
-    // one still in its start delay, a rotation from the current value starts there, an array's done event comes while paused.
-    [Fact]
-    public void TheAnimationHelpersFadeSpritesCancelDelayedStartsRotateFromNowAndFinishWhilePaused()
-    {
-        Engine.LoadScene(Scenes.First);
-        Run(0.1f);
+        // Animation helpers: a sprite fades without a RectTransform, a newer animation cancels one in its start delay,
+        // a rotation from the current value starts there, an array's done event comes while paused.
         var sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
         LTAnimationController.Animate(sprite.gameObject, new LTAnimationData { AnimationTypeEnum = AnimationType.Alpha, ValueToUsedEnum = ValueUsed.Custom, Duration = 0.1f });
         Run(0.3f);

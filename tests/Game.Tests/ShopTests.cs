@@ -132,24 +132,14 @@ public class ShopTests : GameTest
         Engine.Click(Card(0, 0).buttonShop);
         Assert.Equal(9, Stock("shop-kardus"));
 
+        // A save listing, before set-kardus, the stock of an item the shop no longer sells: the others still come back.
+        var stocks = GameScene.Shop.shopUIContainer.SelectMany(c => c.shopStocks).ToArray();
+        (stocks[2].shopData, stocks[2].stockAmount) = (stocks[1].shopData, stocks[1].stockAmount);
+        stocks[1].shopData = Kit.Asset<ShopItemObject>("shop-lama", s => Kit.Set(s, "_itemID", "shop-lama"));
         Restart();
         Assert.Equal(9, Stock("shop-kardus"));
         Assert.Equal(10, Stock("set-kardus"));
         Assert.Equal("9", Card(0, 0).stockText.text);
-    }
-
-    // A save from before the shop dropped an item still lists that item's stock: the other stocks come back.
-    [Fact]
-    public void ASavedStockOfAnItemTheShopNoLongerSellsLeavesTheOthersRestored()
-    {
-        StartGame();
-        Game.SpecialToken = 10;
-        Press(KeyCode.Tab);
-        Run(0.5f);
-        Engine.Click(Card(0, 1).buttonShop);
-        GameScene.Shop.shopUIContainer[0].shopStocks[0].shopData = Kit.Asset<ShopItemObject>("shop-lama", s => Kit.Set(s, "_itemID", "shop-lama"));
-        Restart();
-        Assert.Equal(4, Stock("set-kardus"));
     }
 
     [Theory]

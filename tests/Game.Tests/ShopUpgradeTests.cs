@@ -72,6 +72,12 @@ public class ShopUpgradeTests : GameTest
         GiveMoney();
         var stand = Stand(id);
         AssertSoldOut(stand, false);
+        if (id == "cook-2")   // open only in its hours (06:00-22:00, as a designer may set it): it stays sold out while they go on
+        {
+            (stand.isAvailableAllTheTime, stand.timeStartAvailable, stand.timeStopAvailable) = (false, 6f, 22f);
+            stand.gameObject.SetActive(false);
+            stand.gameObject.SetActive(true);   // OnEnable: it follows the clock
+        }
         Assert.Equal(id, stand.interactionNameEn);
         Assert.Equal(before, Stat(id));
         var type = stand.shopItemUnlockData.MoneyType;
@@ -87,31 +93,15 @@ public class ShopUpgradeTests : GameTest
 
         // Sold out: F finds nothing to buy there any more.
         Press(KeyCode.F);
-        Run(0.2f);
+        Run(id == "cook-2" ? 1.5f : 0.2f);
         Assert.Equal(type == MoneyType.Lp ? 100000f - price : 100f - price, Game.GetCurrencyBasedOnType(type));
+        AssertSoldOut(stand, true);
 
         Restart();
         Assert.Equal(after, Stat(id));
         AssertSoldOut(Stand(id), true);
         AssertSoldOut(Stand(id == "cook-2" ? "menu-2" : "cook-2"), false);
         Assert.Empty(Exceptions);
-    }
-
-    // A stand open only in its hours (06:00-22:00, as a designer may set it) stays sold out while its hours go on.
-    [Fact]
-    public void ATimeLimitedStandStaysSoldOutInItsHours()
-    {
-        StartGame();
-        var stand = Stand("cook-2");
-        stand.isAvailableAllTheTime = false;
-        stand.timeStartAvailable = 6f;
-        stand.timeStopAvailable = 22f;
-        stand.gameObject.SetActive(false);
-        stand.gameObject.SetActive(true);   // OnEnable: it follows the clock
-        Buy("cook-2");
-        AssertSoldOut(stand, true);
-        Run(1.5f);
-        AssertSoldOut(stand, true);
     }
 
     [Fact]

@@ -82,23 +82,18 @@ public class StoryTests : QuestTest
         Assert.Single(GameScene.RewardSpot.Cast<Transform>());   // finishQuest spawned the reward
         Assert.Equal("", robot.currQuestID);
         Assert.False(GameScene.Staff.GetGajiPanel(Game.robotDrinkScript).isLocked);
-        NoExceptions();
-    }
 
-    // The last line skipped with F while it still fades in, then a new dialogue queued while the window fades out: it stays shown.
-    [Fact]
-    public void ADialogueQueuedWhileTheWindowFadesOutStaysShown()
-    {
-        StartGame();
-        Talk(GameScene.RobotQuest, Vector3.back);
-        FadeIn(GameScene.RobotStory.startingQuestMultiNPCCutscenes[0]);
-        Skip();
+        // The last line skipped with F while it still fades in, then a new dialogue queued while the window fades out: it stays shown.
+        Talk(GameScene.MusisiQuest, Vector3.left);
+        Run(0.45f);
+        Assert.True(Line == "My strings broke!" && GameScene.Dialogue._window.alpha < 1f);
         Skip();
         Run(0.05f);
-        GameScene.Dialogue.AddQueueDialogue(GameScene.RobotStory.finishQuestMultiNPCCutscenes[0].dialogues[0].dialogueData);
+        GameScene.Dialogue.AddQueueDialogue(robot.finishQuestMultiNPCCutscenes[0].dialogues[0].dialogueData);
         Run(0.5f);
         Assert.True(DialogueShown);
         Assert.Equal("Fully charged!", Line);
+        NoExceptions();
     }
 
     [Fact]

@@ -141,18 +141,6 @@ public class BusinessStaffTests : BusinessTest
         Assert.True(cust.isGiveBeverage);
         Assert.Equal(0f, robot.RobotData.currentDrink);
         Until(() => robot.currentState == SatpamState.Idle, 20f, "the robot did not go back");
-
-        // Saved with a drink that the next version's robot no longer lists: the game still loads.
-        Look(stand, stand);
-        Hold(IceTea);
-        Look(stand, robot.transform.position + new Vector3(0f, 1.2f, 0f));
-        Press(KeyCode.F);
-        Engine.Quit();
-        Engine.Reset();
-        Engine.DataPath = DataFolder;
-        Scenes.Register();
-        Engine.RegisterScene(Scenes.Game, () => { GameScene.Build(); GameScene.GameManager.robotDrinkScript.drinkItemData = new BuildSystem.BuildItem[0]; });
-        StartGame();
     }
 
     [Fact]

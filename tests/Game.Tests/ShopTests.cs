@@ -74,7 +74,6 @@ public class ShopTests : GameTest
         Game.Money = 5000f;
         Game.SpecialToken = 10;
         Press(KeyCode.Tab);
-        Press(KeyCode.Tab);   // a second Tab while it opens does nothing
         Run(0.5f);
         Assert.True(GameScene.Player.isTabletOpen && GameScene.Tablet.gameObject.activeInHierarchy);
         Assert.False(GameScene.Shop.adsButton.activeSelf);

@@ -105,7 +105,7 @@ public static partial class GameScene
         {
             e.directionalLight = sun;
             e.lights = new[] { lamp };
-            e._objectsToDeactivateDuringNight = new[] { lamp.gameObject };
+            e._objectsToActivateDuringNight = new[] { lamp.gameObject };
         });
 
         g.pickupSpawn = Kit.Add<GenericBuyableItemSpawnPointsScript>(Kit.Obj("PickupSpawnPoints", World, new Vector3(0f, 0f, 5f)));

@@ -21,13 +21,13 @@ public class BusinessStaffTests : BusinessTest
         Assert.Equal("08:00", Clock.text.text);
         Run(2.1f);
         Assert.Equal("08:02", Clock.text.text);
-        Assert.False(Game.environmentScript._objectsToDeactivateDuringNight[0].activeSelf);
+        Assert.False(Game.environmentScript._objectsToActivateDuringNight[0].activeSelf);
 
         Time_.timeOfDay = 17.99f;
         Run(1f);
         Assert.True(Time_.IsNight);
         Assert.Equal(1, nights);
-        Assert.True(Game.environmentScript._objectsToDeactivateDuringNight[0].activeSelf);
+        Assert.True(Game.environmentScript._objectsToActivateDuringNight[0].activeSelf);
         Time_.timeOfDay = 2.99f;
         Run(1.2f);
         Assert.Equal(1, (int)Game.TotalNotSleep);

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 public class EnvironmentScript : MonoBehaviour
 {
-    public GameObject[] _objectsToDeactivateDuringNight;
+    public GameObject[] _objectsToActivateDuringNight;
     public Light directionalLight;
     public Light[] lights;
 
@@ -49,7 +49,7 @@ public class EnvironmentScript : MonoBehaviour
 
     private void SetLights(bool state)
     {
-        foreach(var item in _objectsToDeactivateDuringNight)
+        foreach(var item in _objectsToActivateDuringNight)
         {
             item.SetActive(state);
         }

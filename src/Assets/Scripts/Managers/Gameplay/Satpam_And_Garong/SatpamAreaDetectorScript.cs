@@ -6,7 +6,7 @@ public class SatpamAreaDetectorScript : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if(satpam.currentState != SatpamState.Hired)
+        if(satpam.currentState != SatpamState.None)
         {
             if(satpam.isWorkTime)
             {

@@ -17,7 +17,7 @@ public class SatpamScript : KaryawanScript
         {
             _state = value;
 
-            if(_state == SatpamState.Idle || _state == SatpamState.Unpaid || _state == SatpamState.Hired)
+            if(_state == SatpamState.Idle || _state == SatpamState.Unpaid || _state == SatpamState.None)
             {
                 nmAgent.enabled = false;
                 anim.SetFloat("speed", 0);
@@ -83,7 +83,7 @@ public class SatpamScript : KaryawanScript
 
     void Update()
     {
-        if(currentState != SatpamState.Hired)
+        if(currentState != SatpamState.None)
         {
             if(timerPay > 0)
             {
@@ -231,7 +231,7 @@ public class SatpamScript : KaryawanScript
 
     public override void StartWorkTime()
     {
-        if(currentState != SatpamState.Hired)
+        if(currentState != SatpamState.None)
         {
             isWorkTime = true;
 
@@ -244,7 +244,7 @@ public class SatpamScript : KaryawanScript
 
     public override void DoneWorkTime()
     {
-        if(currentState != SatpamState.Hired)
+        if(currentState != SatpamState.None)
         {
             isWorkTime = false;
             
@@ -257,7 +257,7 @@ public class SatpamScript : KaryawanScript
 
     public override void SetSpawnPos(bool isWorkTime)
     {
-        if(currentState != SatpamState.Hired)
+        if(currentState != SatpamState.None)
         {
             this.isWorkTime = isWorkTime;
             if(isWorkTime)
@@ -306,7 +306,7 @@ public class SatpamScript : KaryawanScript
     public void RemoveTargetBomber(Transform target)
     {
         targetBomber.Remove(target);
-        if(targetBomber.Count == 0 && currentState != SatpamState.Hired && currentState != SatpamState.Unpaid)
+        if(targetBomber.Count == 0 && currentState != SatpamState.None && currentState != SatpamState.Unpaid)
         {
             currentState = SatpamState.WalkBack;
         }
@@ -314,7 +314,7 @@ public class SatpamScript : KaryawanScript
 
     public void CustomerKaburTriggerEnter(Collider other)
     {
-        if(currentState != SatpamState.Hired)
+        if(currentState != SatpamState.None)
         {
             if(isWorkTime)
             {

@@ -1,8 +1,6 @@
 public enum SatpamState
 {
     None = 0,
-    NONE = None,
-    Hired = None,
     Idle,
     Unpaid,
     RunToBomber,

@@ -19,7 +19,7 @@ public class RobotDrinkScript : KaryawanScript
         {
             _state = value;
 
-            if (currentState != SatpamState.NONE)
+            if (currentState != SatpamState.None)
             {
                 SetAcceptItem();
             }
@@ -28,7 +28,7 @@ public class RobotDrinkScript : KaryawanScript
                 DisableAcceptItem();
             }
 
-            if (_state == SatpamState.Idle || _state == SatpamState.Unpaid || _state == SatpamState.NONE)
+            if (_state == SatpamState.Idle || _state == SatpamState.Unpaid || _state == SatpamState.None)
             {
                 if (_state == SatpamState.Idle)
                 {
@@ -190,7 +190,7 @@ public class RobotDrinkScript : KaryawanScript
     }
     private void Update()
     {
-        if(currentState != SatpamState.NONE)
+        if(currentState != SatpamState.None)
         {
             if (timerPay > 0)
             {
@@ -478,7 +478,7 @@ public class RobotDrinkScript : KaryawanScript
 
     public void PutItem(GameObject obj)
     {
-        if (currentState == SatpamState.NONE || timerPay <= 0) return;
+        if (currentState == SatpamState.None || timerPay <= 0) return;
         PickablesScript pickable = obj.GetComponent<PickablesScript>();
 
         if (pickable != null)
@@ -582,7 +582,7 @@ public class RobotDrinkScript : KaryawanScript
 
         targetCustomers.Remove(target);
 
-        if (targetCustomers.Count == 0 && currentState != SatpamState.NONE && currentState != SatpamState.Unpaid)
+        if (targetCustomers.Count == 0 && currentState != SatpamState.None && currentState != SatpamState.Unpaid)
         {
             currentState = SatpamState.WalkBack;
         }
@@ -590,7 +590,7 @@ public class RobotDrinkScript : KaryawanScript
 
     public override void DoneWorkTime()
     {
-        if (currentState != SatpamState.NONE)
+        if (currentState != SatpamState.None)
         {
             isWorkTime = false;
 
@@ -631,7 +631,7 @@ public class RobotDrinkScript : KaryawanScript
 
     public override void SetSpawnPos(bool isWorkTime)
     {
-        if (currentState != SatpamState.NONE)
+        if (currentState != SatpamState.None)
         {
             this.isWorkTime = isWorkTime;
 
@@ -652,7 +652,7 @@ public class RobotDrinkScript : KaryawanScript
     public override void StartWorkTime()
     {
         Debug.Log("start work tine" + currentState.ToString());
-        if (currentState != SatpamState.NONE)
+        if (currentState != SatpamState.None)
         {
             isWorkTime = true;
 

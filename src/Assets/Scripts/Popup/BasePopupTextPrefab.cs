@@ -76,9 +76,9 @@ public abstract class BasePopupTextPrefab : MonoBehaviour
             return true;
 
         bool result = true;
-        foreach (PredicateBasePopupTextPrefab prefab in this.onAnimateHoldComplete.GetInvocationList())
+        foreach (PredicateBasePopupTextPrefab predicate in this.onAnimateHoldComplete.GetInvocationList())
         {
-            result = prefab(this);
+            result = predicate(this);
 
             if (!result)
                 break;

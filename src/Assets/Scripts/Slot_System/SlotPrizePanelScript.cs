@@ -21,8 +21,8 @@ public class SlotPrizePanelScript : MonoBehaviour
         topPrize.AssignReward(rewardList[0]);
         for (int i = 1; i < rewardList.Length; i++)
         {
-            PrizeDisplay appleDisplay = Instantiate(prizeDisplayPrefab, otherPrizeParent.position, otherPrizeParent.rotation, otherPrizeParent).GetComponent<PrizeDisplay>();
-            appleDisplay.AssignReward(rewardList[i]);
+            PrizeDisplay prizeDisplay = Instantiate(prizeDisplayPrefab, otherPrizeParent.position, otherPrizeParent.rotation, otherPrizeParent).GetComponent<PrizeDisplay>();
+            prizeDisplay.AssignReward(rewardList[i]);
         }
     }
 

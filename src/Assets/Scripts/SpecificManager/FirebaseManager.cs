@@ -730,9 +730,9 @@ public class FirebaseManager : MonoBehaviour
         }
     }
 
-    public void DoSaveCheater(float x)
+    public void DoSaveCheater(float money)
     {
-        StartCoroutine(SaveCheaterData(x));
+        StartCoroutine(SaveCheaterData(money));
     }
 
     private IEnumerator SaveCheaterData(float money)

@@ -171,7 +171,7 @@ public class SlotSystem : GenericArcadeGame
         }
 
         //Decide Reward for each Column
-        float temp = -1;
+        float prevRewardIndex = -1;
         columnFinish = 0;
         for (int i = 0; i < slotIconColumnParent.Length; i++)
         {
@@ -182,7 +182,7 @@ public class SlotSystem : GenericArcadeGame
             {
                 rewardIndex = UnityEngine.Random.Range(0, slotRewardsList.Length);
 
-                if (i == slotIconColumnParent.Length - 1 && slotIconList[i, rewardIndex].itemData == slotIconList[i - 1, (int)temp].itemData)
+                if (i == slotIconColumnParent.Length - 1 && slotIconList[i, rewardIndex].itemData == slotIconList[i - 1, (int)prevRewardIndex].itemData)
                     rewardIndex += 1;
             }
             else
@@ -197,7 +197,7 @@ public class SlotSystem : GenericArcadeGame
                 }
             }
 
-            temp = rewardIndex;
+            prevRewardIndex = rewardIndex;
             float stopPos = ((length / 2f) - 0.5f - (length - rewardIndex - 1)) * slotIconHeight + (middlePoint / 2);
             if (stopPos > topLimit)
                 stopPos -= (slotIconHeight * slotRewardsList.Length);

@@ -1375,8 +1375,7 @@ public class OfflineDataManager : Singleton<OfflineDataManager>
             }
             else
             {
-                Hand_Object handObjs = null;
-                hands.Add(handObjs);
+                hands.Add(null);
             }
         }
         handObjectList.Clear();

@@ -71,7 +71,6 @@ public class ThiefGerobakNPCScript : MonoBehaviour
             {
                 if(nmAgent.isOnNavMesh)
                 {
-                    var test = nmAgent.destination;
                     nmAgent.SetDestination(gerobakTarget.position);
                 }
                 
@@ -102,7 +101,6 @@ public class ThiefGerobakNPCScript : MonoBehaviour
             {
                 if(nmAgent.isOnNavMesh)
                 {
-                    var test = nmAgent.destination;
                     nmAgent.SetDestination(muterWaypoints[currMuterWaypointIdx].transform.position);
                 }
 
@@ -119,7 +117,6 @@ public class ThiefGerobakNPCScript : MonoBehaviour
             {
                 if(nmAgent.isOnNavMesh)
                 {
-                    var test = nmAgent.destination;
                     nmAgent.SetDestination(exitTarget.transform.position);
 
                     if(Vector3.Distance(new Vector3(transform.position.x, 1f, transform.position.z), new Vector3(exitTarget.position.x, 1f, exitTarget.position.z)) <= minTargetDist)

@@ -232,7 +232,7 @@ public class GameManager : SceneInstance<GameManager>
 
         SceneInstance<QuestManager>.Instance.LoadQuestData(OfflineDataManager.Instance.questDataList);
         wallManager.LoadWallPaint();
-        SceneInstance<PaintGerobakManager>.Instance?.LaadGerobakPaint();
+        SceneInstance<PaintGerobakManager>.Instance?.LoadGerobakPaint();
         OfflineDataManager.Instance.LoadPickableItems();
         OfflineDataManager.Instance.LoadPickableHandItems();
         OfflineDataManager.Instance.LoadStockAmount();

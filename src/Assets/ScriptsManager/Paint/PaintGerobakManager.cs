@@ -58,7 +58,7 @@ public class PaintGerobakManager : SceneInstance<PaintGerobakManager>
         gerobakPaintID = paintID;
     }
 
-    public void LaadGerobakPaint()
+    public void LoadGerobakPaint()
     {
         string paintID = Singleton<OfflineDataManager>.Instance.gerobakPaintData.gerobakPaintID;
         GivePaintCan(paintID, false);

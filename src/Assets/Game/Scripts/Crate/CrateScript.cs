@@ -97,7 +97,7 @@ public class CrateScript : MonoBehaviour
                 {
                     case RewardEnum.Item:
                         
-                        if ((bool)content.rewardList[rand].objectPrefab)
+                        if (content.rewardList[rand].objectPrefab)
                         {
                             Instantiate(content.rewardList[rand].objectPrefab, transform.position,Quaternion.identity).transform.parent = SceneInstance<GameManager>.Instance.pickableItemsParent;
                             Singleton<AudioManager>.Instance.PlaySFX("CasinoMedium");
@@ -127,7 +127,7 @@ public class CrateScript : MonoBehaviour
                 {
                     if(reward.rewardEnum == RewardEnum.Item)
                     {
-                        if ((bool)reward.objectPrefab)
+                        if (reward.objectPrefab)
                         {
                             Instantiate(reward.objectPrefab, transform.position, Quaternion.identity).transform.parent = SceneInstance<GameManager>.Instance.pickableItemsParent;
                             Singleton<AudioManager>.Instance.PlaySFX("CasinoMedium");

@@ -6,9 +6,9 @@ public class ObatLalatItemAura : BaseItemAura
 
     protected override void OnObjectSelectionEntered(Collider other)
     {
-        if (!other.TryGetComponent(out HealthController player)) return;
-        player.OnDead?.AddListener(DecreaseDuration);
-        player.ReduceHealth(player.Health);
+        if (!other.TryGetComponent(out HealthController lalat)) return;
+        lalat.OnDead?.AddListener(DecreaseDuration);
+        lalat.ReduceHealth(lalat.Health);
     }
 
     protected override void OnObjectSelectionExited(Collider other)

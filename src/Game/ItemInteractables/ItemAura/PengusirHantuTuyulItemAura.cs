@@ -8,9 +8,9 @@ public class PengusirHantuTuyulItemAura : BaseItemAura
     {
         if (other.CompareTag("Hantu"))
         {
-            if (!other.TryGetComponent(out HealthController player)) return;
-            player.OnDead?.AddListener(DecreaseDuration);
-            player.ReduceHealth(player.Health);
+            if (!other.TryGetComponent(out HealthController hantu)) return;
+            hantu.OnDead?.AddListener(DecreaseDuration);
+            hantu.ReduceHealth(hantu.Health);
         }
         else if (other.CompareTag("Tuyul"))
         {

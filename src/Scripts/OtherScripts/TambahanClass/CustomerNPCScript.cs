@@ -80,21 +80,18 @@ public class CustomerNPCScript : MonoBehaviour
             // NavMesh Destination
             if(State == CustomerState.WalkToChair || State == CustomerState.WalkBack) {
                 if(_nmAgent.isOnNavMesh) {
-                    var currentDestination = _nmAgent.destination;
                     if(_target != null) {
                         _nmAgent.SetDestination(_target.position);
                     }
                 }
             } else if(State == CustomerState.WalkGetBakso) {
                 if(_nmAgent.isOnNavMesh) {
-                    var currentDestination = _nmAgent.destination;
                     if(_baksoTarget != null) {
                         _nmAgent.SetDestination(_baksoTarget.position);
                     }
                 }
             } else if(State == CustomerState.Exit) {
                 if(_nmAgent.isOnNavMesh) {
-                    var currentDestination = _nmAgent.destination;
                     if(_exitTarget != null) {
                         _nmAgent.SetDestination(_exitTarget.position);
                     }
@@ -611,7 +608,6 @@ public class CustomerNPCScript : MonoBehaviour
             if(State == CustomerState.WalkToChair || State == CustomerState.WalkBack)
             {
                 if(_nmAgent.isOnNavMesh) {
-                    var currentDestination = _nmAgent.destination;
                     if(_target != null) {
                         _nmAgent.SetDestination(_target.position);
                     }
@@ -619,7 +615,6 @@ public class CustomerNPCScript : MonoBehaviour
             } else if(State == CustomerState.WalkGetBakso)
             {
                 if(_nmAgent.isOnNavMesh) {
-                    var currentDestination = _nmAgent.destination;
                     if(_baksoTarget != null) {
                         _nmAgent.SetDestination(_baksoTarget.position);
                     }
@@ -627,7 +622,6 @@ public class CustomerNPCScript : MonoBehaviour
             } else if(State == CustomerState.Exit)
             {
                 if(_nmAgent.isOnNavMesh) {
-                    var currentDestination = _nmAgent.destination;
                     if(_exitTarget != null) {
                         _nmAgent.SetDestination(_exitTarget.position);
                     }

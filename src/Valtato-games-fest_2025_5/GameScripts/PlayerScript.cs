@@ -245,16 +245,16 @@ public class PlayerScript : MonoBehaviour
 
                     if (previouslyLookedAtInteractionObject != hit.transform.gameObject || previouslyLookedAtInteractionObject == null)
                     {
-                        var rb = hit.transform.gameObject.GetComponent<RobotDrinkScript>();
-                        if (rb)
+                        var robot = hit.transform.gameObject.GetComponent<RobotDrinkScript>();
+                        if (robot)
                         {
-                            if (Array.Find(rb.batteryItemData, x => x.itemID == heldGiveItem.itemID)) // is a robot battery
+                            if (Array.Find(robot.batteryItemData, x => x.itemID == heldGiveItem.itemID)) // is a robot battery
                             {
-                                rb.SetInteraction(rb.interactionBattery);
+                                robot.SetInteraction(robot.interactionBattery);
                             }
-                            else if (Array.Find(rb.drinkItemData, x => x.itemID == heldGiveItem.itemID))
+                            else if (Array.Find(robot.drinkItemData, x => x.itemID == heldGiveItem.itemID))
                             {
-                                rb.SetInteraction(rb.interactionDrink);
+                                robot.SetInteraction(robot.interactionDrink);
                             }
                         }
 
@@ -738,10 +738,10 @@ public class PlayerScript : MonoBehaviour
             
             script.OnItemPickedUp();
 
-            EntityEnumFlag p = heldObj.GetComponent<EntityEnumFlag>();
-            if (p != null)
+            EntityEnumFlag entityEnum = heldObj.GetComponent<EntityEnumFlag>();
+            if (entityEnum != null)
             {
-                if (p.EntityEnum.HasFlag(EntityEnum.GiveableItem))
+                if (entityEnum.EntityEnum.HasFlag(EntityEnum.GiveableItem))
                 {
                     heldGiveItem = heldObj.GetComponent<PickablesScript>().itemToPlace;
                 }
@@ -1007,10 +1007,10 @@ public class PlayerScript : MonoBehaviour
                 objPlacerScript.Toggle(true);
             });
 
-            EntityEnumFlag p = newHeldObj.GetComponent<EntityEnumFlag>();
-            if (p != null)
+            EntityEnumFlag entityEnum = newHeldObj.GetComponent<EntityEnumFlag>();
+            if (entityEnum != null)
             {
-                if (p.EntityEnum.HasFlag(EntityEnum.GiveableItem))
+                if (entityEnum.EntityEnum.HasFlag(EntityEnum.GiveableItem))
                 {
                     heldGiveItem = newHeldObj.GetComponent<PickablesScript>().itemToPlace;
 

@@ -43,7 +43,7 @@ public class LandGroup : MonoBehaviour
         return land;
     }
 
-    public void RefillhristAllPlant(float percent)
+    public void RefillThirstAllPlant(float percent)
     {
         foreach (var item in landGroupDatas)
         {

@@ -121,9 +121,9 @@ public class RatingAppScript : MonoBehaviour
                         _listCustomerStar[_cntr].sprite = starFilling;
                     }
                     //Yg ga di set di isi 0
-                    for (int ea = _cntr + 1; ea < maxRating; ea++)
+                    for (int starIdx = _cntr + 1; starIdx < maxRating; starIdx++)
                     {
-                        _listCustomerStar[ea].fillAmount = 0;
+                        _listCustomerStar[starIdx].fillAmount = 0;
                     }
 
                     darkBG.ButtonAnimationOpen();
@@ -258,9 +258,9 @@ public class RatingAppScript : MonoBehaviour
         eatSpeedAttributeText.stringText = text;
     }
 
-    private void SetPayDrinkText(float dur)
+    private void SetPayDrinkText(float multiplier)
     {
-        string[] text = { string.Format("Pays {0}x\nthe price", dur), string.Format("Bayar {0}x dari harga minum", dur) };
+        string[] text = { string.Format("Pays {0}x\nthe price", multiplier), string.Format("Bayar {0}x dari harga minum", multiplier) };
         drinkPayAttributeText.stringText = text;
     }
 

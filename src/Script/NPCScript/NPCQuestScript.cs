@@ -108,9 +108,7 @@ public class NPCQuestScript : MonoBehaviour
 
     public void RefreshCurrQuest()
     {
-        string startingId = startingQuestID;
-
-        QuestData data = SceneInstance<QuestManager>.Instance.GetQuestDataOngoingProgress(startingId);
+        QuestData data = SceneInstance<QuestManager>.Instance.GetQuestDataOngoingProgress(startingQuestID);
 
         _currentQuest = SceneInstance<QuestManager>.Instance.GetQuestNPC(data.QuestID);
 

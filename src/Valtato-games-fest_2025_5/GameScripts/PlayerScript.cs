@@ -697,21 +697,21 @@ public class PlayerScript : MonoBehaviour
                     {
                         hit.transform.GetComponent<HealthController>().ReduceHealth(1);
 
-                        GameObject tmp = Instantiate(hitEffect, hit.point, hitEffect.transform.rotation);
+                        Instantiate(hitEffect, hit.point, hitEffect.transform.rotation);
                         Singleton<AudioManager>.Instance.PlaySFX("punchHit");
                     }
                     else if (hit.transform.CompareTag("Tuyul"))
                     {
                         hit.transform.GetComponent<NPCTuyulScript>().Hit();
 
-                        GameObject tmp = Instantiate(hitEffect, hit.point, hitEffect.transform.rotation);
+                        Instantiate(hitEffect, hit.point, hitEffect.transform.rotation);
                         Singleton<AudioManager>.Instance.PlaySFX("punchHit");
                     }
                     else if (hit.transform.CompareTag("CustomerKabur"))
                     {
                         hit.transform.GetComponent<CustomerNPCScript>().DitonjokPasKabur();
 
-                        GameObject tmp = Instantiate(hitEffect, hit.point, hitEffect.transform.rotation);
+                        Instantiate(hitEffect, hit.point, hitEffect.transform.rotation);
                         Singleton<AudioManager>.Instance.PlaySFX("punchHit");
                     }
                 }

@@ -72,7 +72,6 @@ public class ThiefNPCScript : MonoBehaviour
                 {
                     if(nmAgent.isOnNavMesh)
                     {
-                        var dest = nmAgent.destination;
                         nmAgent.SetDestination(positionTarget.position);
                     }                
                     
@@ -94,7 +93,6 @@ public class ThiefNPCScript : MonoBehaviour
                 {
                     if(nmAgent.isOnNavMesh)
                     {
-                        var dest = nmAgent.destination;
                         nmAgent.SetDestination(targetedItem.transform.position);
                     }
                     
@@ -131,7 +129,6 @@ public class ThiefNPCScript : MonoBehaviour
                 {                    
                     if(nmAgent.isOnNavMesh)
                     {
-                        var dest = nmAgent.destination;
                         nmAgent.SetDestination(exitTarget.position);
                     }
                     

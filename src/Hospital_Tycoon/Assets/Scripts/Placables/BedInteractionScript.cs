@@ -22,7 +22,7 @@ public class BedInteractionScript : InteractableRaycastBaseClass
         base.Interact();
 
         var origin = transform.position + new Vector3(0, groundRaycastDist * 0.5f, 0);
-        var isHit = Physics.Raycast(origin, transform.up * -1, out hit, groundRaycastDist, (int)groundRaycastLayerMask);
+        var isHit = Physics.Raycast(origin, transform.up * -1, out hit, groundRaycastDist, groundRaycastLayerMask);
         if (isHit)
         {
             if (SceneInstance<BocilGangguSystem>.Instance.spawnedBocilGanggu && !SceneInstance<BocilGangguSystem>.Instance.bocilGangguKabur)

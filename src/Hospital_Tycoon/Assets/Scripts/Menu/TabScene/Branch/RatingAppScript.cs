@@ -198,7 +198,7 @@ public class RatingAppScript : MonoBehaviour
         {
             foreach (var grid in data.customerGrid)
             {
-                if ((float)(float)GameManager.Instance.Rating >= data.minimalRating)
+                if ((float)GameManager.Instance.Rating >= data.minimalRating)
                 {
                     grid.customerIcon.color = UnityEngine.Color.white;
                     grid.imageParent.color = customerTypeColor[k];

@@ -127,7 +127,7 @@ public class LandSystem : InteractableRaycastBaseClass
         {
             currentLand = new Land();
             currentLand.itemID = landId;
-            currentLand.currentState = 0;
+            currentLand.currentState = (int)PlantState.Empty;
         }
         else
         {
@@ -264,7 +264,7 @@ public class LandSystem : InteractableRaycastBaseClass
             Instantiate(PlantItem.seedItemData.resultPrefab, spawnResultPosition.position, spawnResultPosition.rotation).transform.parent = SceneInstance<GameManager>.Instance.pickableItemsParent;
 
             currentLand.seedID = String.Empty;
-            currentLand.currentState = 0;
+            currentLand.currentState = (int)PlantState.Empty;
             currentLand.currentThrist = currentLand.currentDuration = 0;
 
             Land = currentLand;
@@ -313,7 +313,7 @@ public class LandSystem : InteractableRaycastBaseClass
         }
         
         itemPlantingRoutine = itemWaterRoutine = null;
-        currentLand.currentState = 5;
+        currentLand.currentState = (int)PlantState.Plant100;
         Land = currentLand;
         
         StopAllCoroutines();

@@ -1,4 +1,4 @@
-// The start: loads the first scene and runs the frame loop, driven by standard input a line at a time.
+// Loads the first scene and runs the frame loop, driven by standard input a line at a time.
 using System;
 using System.Globalization;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The start: the game scene's part for accounts and menus — the anti-cheat Punisher with its ban popup, and the
+// The game scene's part for accounts and menus — the anti-cheat Punisher with its ban popup, and the
 // developer cheat panel (pause, guidebook, settings and the HUD toggle are in GameScene.cs).
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The start: the bakso business in the game scene — the food menus' stock and cards, the chair and table prefabs (dining set),
+// The bakso business in the game scene — the food menus' stock and cards, the chair and table prefabs (dining set),
 // the customer prefabs the spawner sends, the drinks and gas the player hands over, the cart's stock app,
 // the rating app, the clock, the bed in the house, the guard's watch area, and the robot's loading.
 using BuildSystem;

@@ -1,4 +1,4 @@
-// The start: the farm in the game scene — the plots of the first land level and of a second one, hidden until their
+// The farm in the game scene — the plots of the first land level and of a second one, hidden until their
 // level is unlocked (StatsSceneInstance.UnlockLandUpgrade; "landUnlock-1" at every load), the seeds, the watering can and
 // the crops, and a shelf by the plots with seeds and cans laid out for a new game.
 using BuildSystem;

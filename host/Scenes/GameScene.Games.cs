@@ -1,4 +1,4 @@
-// The start: the games — slot machine, wheel of fortune, pick-a-card casino and fly-swatting game (arcade machines the
+// The games — slot machine, wheel of fortune, pick-a-card casino and fly-swatting game (arcade machines the
 // player walks up to and presses F at), the gacha app on the tablet, air-dropped crates with a bomb and a bomb stall, a bin to search daily.
 using System.Collections.Generic;
 using BuildSystem;

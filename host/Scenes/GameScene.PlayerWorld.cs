@@ -1,4 +1,4 @@
-// The start: the player's corner of the game scene — a shelf of pickable items laid out for a new game (the newspaper, not saved, at every start),
+// The player's corner of the game scene — a shelf of pickable items laid out for a new game (the newspaper, not saved, at every start),
 // a wall and the floor the placing raycast hits, a time-gated zone with its event, and a testing zone.
 using BuildSystem;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The start: the small world pieces of the game scene — a TV, a passer-by whose look comes from the randomisers and whose
+// The small world pieces of the game scene — a TV, a passer-by whose look comes from the randomisers and whose
 // name bubble shows on hover, a prop moving along waypoints, the head bob and the camera crop, PC/mobile objects, and a
 // debug panel (internet check, sign-in info; the promo image is in the mobile build's main menu); the effects that remove themselves after a while.
 using PedestrianSystem;

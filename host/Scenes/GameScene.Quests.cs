@@ -1,7 +1,7 @@
-// The start: quests and story — the quest list, the quest NPCs (the staff hired through their quests), the quest journal,
+// Quests and story — the quest list, the quest NPCs (the staff hired through their quests), the quest journal,
 // the dialogue window, the story chapters and side quests with their cutscenes and quest executions, the repeatable-request
 // NPC and the easter egg. The program plays the chapter-0/1 story (WithStory); tests build it inactive (StoryChapters), since a
-// fresh save would begin the tutorial, which closes the cart and stops the clock for every other job, and switch it on themselves.
+// fresh save would begin the tutorial, which closes the cart and stops the clock for every other test, and switch it on themselves.
 using System;
 using System.Collections.Generic;
 using BuildSystem;

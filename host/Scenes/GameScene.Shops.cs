@@ -1,4 +1,4 @@
-// The start: the shops' corner of the game scene — the tablet shop's stock, world vendors, upgrade stands, paint racks,
+// The shops' corner of the game scene — the tablet shop's stock, world vendors, upgrade stands, paint racks,
 // a paintable wall, the cart's paint cans, and the recycle, trash and instant-destroy areas.
 using BuildSystem;
 using UnityEngine;

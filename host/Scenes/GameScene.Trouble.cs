@@ -1,4 +1,4 @@
-// The start: trouble in the game scene — the spawner's thieves, cart thief, tuyul, ghost and fly; the pocong and its
+// Trouble in the game scene — the spawner's thieves, cart thief, tuyul, ghost and fly; the pocong and its
 // haunted house; the kid who knocks at night; the thug and the toll gate; the aura items (radio, fly spray, ghost repeller)
 // and the radio's battery. Triggers that hand what enters them on (item auras, the thief's item scan) use TriggerColliderEvent.
 using BuildSystem;

@@ -1,4 +1,4 @@
-// The start: the game scene — GameManager and what its Start and Initialize reach. Job areas add their objects
+// The game scene — GameManager and what its Start and Initialize reach. The other areas add their objects
 // through the partial hooks at the end of Build(), each in its own file.
 using BuildSystem;
 using Cinemachine;

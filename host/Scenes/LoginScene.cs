@@ -1,4 +1,4 @@
-// The start: the mobile build's first scene — sign-in and register panels over the managers (OfflineDataManager with buildForPC off).
+// The mobile build's first scene — sign-in and register panels over the managers (OfflineDataManager with buildForPC off).
 using UnityEngine;
 
 public static class LoginScene

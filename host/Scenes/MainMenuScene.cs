@@ -1,4 +1,4 @@
-// The start: the PC build's first scene — the managers that live across scenes, and the main menu with its settings.
+// The PC build's first scene — the managers that live across scenes, and the main menu with its settings.
 using System.Collections.Generic;
 using UnityEngine;
 

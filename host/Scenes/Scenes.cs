@@ -1,4 +1,4 @@
-// The start: the scenes the scripts load, by name, and their builders.
+// The scenes the scripts load, by name, and their builders.
 using UnityEngine;
 
 public static class Scenes

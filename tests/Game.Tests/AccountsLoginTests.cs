@@ -1,4 +1,4 @@
-// Issue 6, job A3: the mobile start from "LoginScene" — internet and version check, register, verify, sign in, Google,
+// The mobile start from "LoginScene" — internet and version check, register, verify, sign in, Google,
 // auto sign-in, forgotten password, cloud save and load, local-or-cloud choice, single-device log-out.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 6, jobs A4–A7 and A9: language, settings, main menu, pause / guidebook / HUD, anti-cheat ban and cheat panel.
+// Language, settings, main menu, pause / guidebook / HUD, anti-cheat ban and cheat panel.
 using System.Linq;
 using CodeStage.AntiCheat.Storage;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 6, jobs A1, A2 and A8: the start with a saved game, save and load across a restart, legacy-save compensation.
+// The start with a saved game, save and load across a restart, legacy-save compensation.
 using System;
 using System.Collections;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Issue 8, jobs C6–C8: the clock, day and night and the bed; staff wages, the guard, the musician and the drink robot; the seller's day.
+// The clock, day and night and the bed; staff wages, the guard, the musician and the drink robot; the seller's day.
 using System.Linq;
 using UnityEngine;
 using Xunit;

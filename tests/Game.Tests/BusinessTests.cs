@@ -1,4 +1,4 @@
-// Issue 8, jobs C1–C5: the cart cooks for queued customers; a customer's visit; drinks; the food menu and trending food; the rating app.
+// The cart cooks for queued customers; a customer's visit; drinks; the food menu and trending food; the rating app.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 13, job H1: farming — a seed or the watering can given to a plot, growth while watered, F harvests; saved plots.
+// Farming — a seed or the watering can given to a plot, growth while watered, F harvests; saved plots.
 using BuildSystem;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 11: the games — slot machine, wheel of fortune, pick-a-card, fly-swatting game, gacha, air-dropped crate and
+// The games — slot machine, wheel of fortune, pick-a-card, fly-swatting game, gacha, air-dropped crate and
 // bomb, daily search. Draws use UnityEngine.Random: the tests seed it and check what the draw decided.
 using System.Linq;
 using BuildSystem;

@@ -1,4 +1,4 @@
-// Issue 10, job E1: the player's look, pick up, hotbar, place, throw, and the held items in the save.
+// The player's look, pick up, hotbar, place, throw, and the held items in the save.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 10, job E2: walk into a trigger zone and press F; the night market zone works only inside its time window.
+// Walk into a trigger zone and press F; the night market zone works only inside its time window.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 14, jobs I1–I2: queued popups slide in, hold and out; the small world pieces do what their Start, Update or handler says.
+// Queued popups slide in, hold and out; the small world pieces do what their Start, Update or handler says.
 using System;
 using System.Linq;
 using System.Net;

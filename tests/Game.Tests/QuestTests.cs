@@ -1,4 +1,4 @@
-// Issue 12, jobs G1 and G3: quest NPCs (start, progress, hand in, hire), the quest journal, the repeatable request and the easter egg.
+// Quest NPCs (start, progress, hand in, hire), the quest journal, the repeatable request and the easter egg.
 using System.Linq;
 using BuildSystem;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs B5–B6: paint racks, a paintable wall and the cart's paint, saved and restored; getting rid of items.
+// Paint racks, a paintable wall and the cart's paint, saved and restored; getting rid of items.
 using System.Linq;
 using UnityEngine;
 using Xunit;

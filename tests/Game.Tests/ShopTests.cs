@@ -1,4 +1,4 @@
-// Jobs B1–B3: currencies and their HUD, the tablet's online shop with its daily restock, world vendors.
+// Currencies and their HUD, the tablet's online shop with its daily restock, world vendors.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Job B4: one-time upgrade stands — the unlock changes the stat its readers use, the stand sells out, both survive a restart.
+// One-time upgrade stands — the unlock changes the stat its readers use, the stand sells out, both survive a restart.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Issue 5: the start — main menu, Play, the game scene initializes; again after a restart with the save the first run left.
+// The start — main menu, Play, the game scene initializes; again after a restart with the save the first run left.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Issue 12, job G2: the story chapters and side quests — cutscenes (fade, teleport, dialogue lines, F to skip) and quest executions.
+// The story chapters and side quests — cutscenes (fade, teleport, dialogue lines, F to skip) and quest executions.
 using System.Linq;
 using UnityEngine;
 using Xunit;

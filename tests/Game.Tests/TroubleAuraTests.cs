@@ -1,4 +1,4 @@
-// Jobs D3–D4: aura items turned on with F; punching and health.
+// Aura items turned on with F; punching and health.
 using UnityEngine;
 using static GameScene;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs D1–D2: thieves, the cart thief, the tuyul, the thug and the toll; the ghost, the pocong, the knocking kid.
+// Thieves, the cart thief, the tuyul, the thug and the toll; the ghost, the pocong, the knocking kid.
 using System.Linq;
 using UnityEngine;
 using Xunit;

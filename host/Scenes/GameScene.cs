@@ -171,7 +171,7 @@ public static partial class GameScene
         PlayerBody.AddComponent<StarterAssetsInputs>();
         var interact = PlayerBody.AddComponent<PlayerInteractScript>();
         var reach = Kit.Obj("InteractCollider", PlayerBody.transform, new Vector3(0f, 1f, 0.5f));
-        reach.layer = 2; // Ignore Raycast: the player's own rays pass through it
+        reach.layer = IgnoreRaycastLayer; // the player's own rays pass through it
         Kit.Add<BoxCollider>(reach, b => b.isTrigger = true);
         Kit.Add<PlayerInteractColliderScript>(reach, c => c.playerInteractScript = interact);
 
@@ -194,7 +194,7 @@ public static partial class GameScene
 
         Player = Kit.Add<PlayerScript>(cam, p =>
         {
-            p.raycastLayers = ~(1 << 2 | 1 << Scenes.NonCollisionLayer);
+            p.raycastLayers = ~(1 << IgnoreRaycastLayer | 1 << Scenes.NonCollisionLayer);
             p.raycastDist = 3f;
             p.pickableTags.AddRange(new[] { "Pickable", "Chair", "Table", "PickableInteractable", "PocongPickable" });
             p.pickupObjAnimDur = 0.2f;

@@ -10,7 +10,7 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-    protected const float Frame = 1f / 60f;
+    protected const float Frame = Program.FrameTime;
     protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "bakso-test-" + Guid.NewGuid().ToString("N"));
 
     protected GameTest()

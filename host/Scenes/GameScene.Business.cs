@@ -169,9 +169,9 @@ public static partial class GameScene
         Kit.Add<BoxCollider>(detector, b => { b.isTrigger = true; b.size = new Vector3(3f, 1f, 3f); });
         Kit.Add<PartsDetectorScript>(detector, p =>
         {
-            var count = Kit.Ui("ChairAmountCanvas", table.transform);
-            p.chairAmountCanvas = new[] { count };
-            p.chairAmountText = new[] { Kit.AddText("ChairAmount", count.transform) };
+            var amountCanvas = Kit.Ui("ChairAmountCanvas", table.transform);
+            p.chairAmountCanvas = new[] { amountCanvas };
+            p.chairAmountText = new[] { Kit.AddText("ChairAmount", amountCanvas.transform) };
         });
     }
 

@@ -109,7 +109,7 @@ public static partial class GameScene
         var shoes = Kit.Make<MeshRenderer>("Shoes", npc.transform);
         shoes.sharedMaterials = new[] { Kit.Material("ShoeLeft"), Kit.Material("ShoeRight") };
 
-        var skin = Kit.Add<MeshColorRandomizer>(body.gameObject, m => { m.type = ColorType.Skin; m.skinnedMesh = body; m.materialIndex = new[] { 0 }; });
+        Kit.Add<MeshColorRandomizer>(body.gameObject, m => { m.type = ColorType.Skin; m.skinnedMesh = body; m.materialIndex = new[] { 0 }; });
         Kit.Add<MeshColorRandomizer>(body.gameObject, m =>
         {
             m.type = ColorType.Custom;

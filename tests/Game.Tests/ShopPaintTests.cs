@@ -31,12 +31,11 @@ public class ShopPaintTests : GameTest
         Press(KeyCode.F);
         Run(1f);
         Assert.Equal(10000f - price, (float)Game.Money);
-        var paint = GameScene.Data.GetPaintData(paintID);
         Assert.Equal(paintID, Can().PaintID);
 
         // The can lying in the shop keeps its paint through a restart.
         Restart();
-        paint = GameScene.Data.GetPaintData(paintID);
+        var paint = GameScene.Data.GetPaintData(paintID);
         var can = Can();
         Assert.Equal(paintID, can.PaintID);
         if (paint.type == PaintType.Color) Assert.Equal(paint.color, Colour(can.paintCanMesh, can.materialIdxTexture));

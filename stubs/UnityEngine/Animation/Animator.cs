@@ -32,7 +32,7 @@ namespace UnityEngine
             public readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         }
 
-        Parameters P
+        Parameters OwnParameters
         {
             get
             {
@@ -44,16 +44,16 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
         public float speed { get => m_Speed; set => m_Speed = value; }
 
-        public void SetFloat(string name, float value) => P.floats[name] = value;
-        public float GetFloat(string name) => P.floats.TryGetValue(name, out var v) ? v : 0f;
-        public void SetBool(string name, bool value) => P.bools[name] = value;
-        public bool GetBool(string name) => P.bools.TryGetValue(name, out var v) ? v : P.triggers.Contains(name);
+        public void SetFloat(string name, float value) => OwnParameters.floats[name] = value;
+        public float GetFloat(string name) => OwnParameters.floats.TryGetValue(name, out var v) ? v : 0f;
+        public void SetBool(string name, bool value) => OwnParameters.bools[name] = value;
+        public bool GetBool(string name) => OwnParameters.bools.TryGetValue(name, out var v) ? v : OwnParameters.triggers.Contains(name);
 
         // A trigger stays set until ResetTrigger (no state machine consumes it here); GetBool reads it, as in Unity.
-        public void SetTrigger(string name) => P.triggers.Add(name);
-        public void ResetTrigger(string name) => P.triggers.Remove(name);
+        public void SetTrigger(string name) => OwnParameters.triggers.Add(name);
+        public void ResetTrigger(string name) => OwnParameters.triggers.Remove(name);
 
-        public void SetLayerWeight(int layerIndex, float weight) => P.layerWeights[layerIndex] = weight;
-        public float GetLayerWeight(int layerIndex) => P.layerWeights.TryGetValue(layerIndex, out var w) ? w : layerIndex == 0 ? 1f : 0f;
+        public void SetLayerWeight(int layerIndex, float weight) => OwnParameters.layerWeights[layerIndex] = weight;
+        public float GetLayerWeight(int layerIndex) => OwnParameters.layerWeights.TryGetValue(layerIndex, out var w) ? w : layerIndex == 0 ? 1f : 0f;
     }
 }

@@ -24,7 +24,7 @@ namespace UnityEngine
             public readonly List<float> oneShots = new List<float>();
         }
 
-        Playback P
+        Playback OwnPlayback
         {
             get
             {
@@ -50,8 +50,8 @@ namespace UnityEngine
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public float time { get => P.position; set => P.position = value; }
-        public bool isPlaying => (P.playing && !P.paused) || P.oneShots.Count > 0;
+        public float time { get => OwnPlayback.position; set => OwnPlayback.position = value; }
+        public bool isPlaying => (OwnPlayback.playing && !OwnPlayback.paused) || OwnPlayback.oneShots.Count > 0;
 
         public void Play()
         {
@@ -61,27 +61,27 @@ namespace UnityEngine
                 return;
             }
             if (m_Clip == null) return;
-            P.playing = true;
-            P.paused = false;
-            P.position = 0f;
+            OwnPlayback.playing = true;
+            OwnPlayback.paused = false;
+            OwnPlayback.position = 0f;
         }
 
         public void Stop()
         {
-            P.playing = false;
-            P.paused = false;
-            P.position = 0f;
-            P.oneShots.Clear();
+            OwnPlayback.playing = false;
+            OwnPlayback.paused = false;
+            OwnPlayback.position = 0f;
+            OwnPlayback.oneShots.Clear();
         }
 
         public void Pause()
         {
-            if (P.playing) P.paused = true;
+            if (OwnPlayback.playing) OwnPlayback.paused = true;
         }
 
         public void UnPause()
         {
-            P.paused = false;
+            OwnPlayback.paused = false;
         }
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
@@ -89,7 +89,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null || !isActiveAndEnabled) return;
-            P.oneShots.Add(clip.length);
+            OwnPlayback.oneShots.Add(clip.length);
         }
 
         // As Unity: a new object at the point plays the clip and is destroyed when it has played out.
@@ -118,7 +118,7 @@ namespace UnityEngine
                     continue;
                 }
                 if (s.gameObject == null || s.gameObject.IsAsset) continue;
-                var p = s.P;
+                var p = s.OwnPlayback;
                 bool active = s.isActiveAndEnabled;
                 if (active && !p.wasActive && s.m_PlayOnAwake && !p.playing) s.Play();
                 if (!active && p.wasActive) s.Stop();
@@ -129,7 +129,7 @@ namespace UnityEngine
 
         void Advance(float dt)
         {
-            var p = P;
+            var p = OwnPlayback;
             float step = dt * Mathf.Abs(m_Pitch);
             for (int k = p.oneShots.Count - 1; k >= 0; k--)
             {

@@ -610,9 +610,9 @@ public class FirebaseManager : MonoBehaviour
         }
         else
         {
-            DataSnapshot userSnapshot = DBTask.Result;
+            DataSnapshot snapshot = DBTask.Result;
             imageList = new Image_List();
-            string rawData = userSnapshot.GetRawJsonValue();
+            string rawData = snapshot.GetRawJsonValue();
 
             imageList = JsonUtility.FromJson<Image_List>(rawData);
         }
@@ -639,9 +639,9 @@ public class FirebaseManager : MonoBehaviour
         }
         else
         {
-            DataSnapshot userSnapshot = DBTask.Result;
+            DataSnapshot snapshot = DBTask.Result;
             discountList = new Discount_List();
-            string rawData = userSnapshot.GetRawJsonValue();
+            string rawData = snapshot.GetRawJsonValue();
 
             discountList = JsonUtility.FromJson<Discount_List>(rawData);
         }
@@ -668,9 +668,9 @@ public class FirebaseManager : MonoBehaviour
         }
         else
         {
-            DataSnapshot userSnapshot = DBTask.Result;
+            DataSnapshot snapshot = DBTask.Result;
             rewardList = new Reward_List();
-            string rawData = userSnapshot.GetRawJsonValue();
+            string rawData = snapshot.GetRawJsonValue();
 
             rewardList = JsonUtility.FromJson<Reward_List>(rawData);
         }
@@ -690,8 +690,8 @@ public class FirebaseManager : MonoBehaviour
         }
         else
         {
-            DataSnapshot userSnapshot = DBTaskTwo.Result;
-            activeRewardsTemp = userSnapshot.Value.ToString().Split(',');
+            DataSnapshot snapshot = DBTaskTwo.Result;
+            activeRewardsTemp = snapshot.Value.ToString().Split(',');
 
             foreach (string item in activeRewardsTemp)
             {

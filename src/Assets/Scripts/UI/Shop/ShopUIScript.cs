@@ -143,8 +143,8 @@ public class ShopUIScript : MonoBehaviour
             }
 
 
-            int temp = indexPool;
-            container.button.onClick.AddListener(()=>ChangeTab(container.button.transform,temp));
+            int tabIndex = indexPool;
+            container.button.onClick.AddListener(()=>ChangeTab(container.button.transform,tabIndex));
             indexPool++;
 
         }

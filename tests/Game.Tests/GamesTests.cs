@@ -400,7 +400,7 @@ public class GamesTests : GameTest
 
         Assert.True(crate == null);
         Assert.True(GameScene.Bomb == null);
-        Assert.Null(GameScene.Crates.currentCrates);
+        Assert.Null(GameScene.Crates.currentCrate);
         var got = (Money - money, Game.SpecialToken - tokens, Game.Gold - gold, Items(GameScene.Doll) - dolls);
         Assert.Contains(got, new[] { (1100f, 0, 0, 0), (2100f, 0, 0, 0), (100f, 5, 0, 0), (100f, 0, 1, 0), (100f, 0, 0, 1) });
         Restart();
@@ -425,7 +425,7 @@ public class GamesTests : GameTest
         GameScene.Crates.spawnChance = 1f;
         GameScene.Crates.spawnTimer = 0.1f;
         Run(0.2f);
-        var crate = GameScene.Crates.currentCrates;
+        var crate = GameScene.Crates.currentCrate;
         Assert.NotNull(crate);
         Engine.RunUntil(() => crate.transform.position.y < 0.05f, 10f, Frame);
         Run(0.2f);
@@ -441,7 +441,7 @@ public class GamesTests : GameTest
         spawner.spawnTimer = 0.1f;
         Run(0.2f);
 
-        Assert.Null(spawner.currentCrates);
+        Assert.Null(spawner.currentCrate);
         Assert.Empty(GameScene.PickableItems.GetComponentsInChildren<CrateScript>());
         Assert.InRange(spawner.spawnTimer, spawner.minSpawnDuration - 1f, spawner.maxSpawnDuration);
     }

@@ -78,7 +78,7 @@ public class CrateScript : MonoBehaviour
         AudioSource.PlayClipAtPoint(sfx.clip, transform.position, sfx.volume);
         if (spawner != null)
         {
-            spawner.currentCrates = null;
+            spawner.currentCrate = null;
         }
         int totalDropRate = 0;
         foreach (var item in contentList)

@@ -12,7 +12,7 @@ public class CrateSpawner : MonoBehaviour
     public string[] popUpText = { "Something dropped from the sky?!", "Ada yang jatuh dari angkasa?!" };
     [Header("Runtime Variable")]
 
-    public CrateScript currentCrates;
+    public CrateScript currentCrate;
     public float spawnTimer;
     List<Transform> spawnPositions;
     List<CrateScript> cratesList;
@@ -34,7 +34,7 @@ public class CrateSpawner : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(currentCrates == null)
+        if(currentCrate == null)
         {
             spawnTimer -= Time.deltaTime;
 
@@ -75,8 +75,8 @@ public class CrateSpawner : MonoBehaviour
                 var crateContainer = Instantiate(cratePrefabs[i], spawnPositions[spawnPositionNum].position, Quaternion.identity).GetComponent<CrateScript>();
                 crateContainer.transform.parent = SceneInstance<GameManager>.Instance.pickableItemsParent;
                 crateContainer.gameObject.layer =  LayerMask.NameToLayer("Default");
-                currentCrates = crateContainer;
-                currentCrates.spawner = this;
+                currentCrate = crateContainer;
+                currentCrate.spawner = this;
                 break;
             }
             else

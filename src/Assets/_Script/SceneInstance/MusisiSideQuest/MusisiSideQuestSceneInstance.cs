@@ -75,11 +75,11 @@ public class MusisiSideQuestSceneInstance : BaseStorySceneInstance
 
         currentMultiNPCCutsceneToComplete = currCutscene;
         currentCutsceneQuestIDToComplete = questIDToComplete;
-        foreach (MultiNPCCutscenePos multiNPCCutsceneStuff in currCutscene.NPCPositions)
+        foreach (MultiNPCCutscenePos NPCPos in currCutscene.NPCPositions)
         {
-            multiNPCCutsceneStuff.NPC.questScript.SetQuestCanvas(false);
-            multiNPCCutsceneStuff.NPC.questScript.interactionTrigger.gameObject.SetActive(false);
-            multiNPCCutsceneStuff.NPC.gameObject.SetActive(true);
+            NPCPos.NPC.questScript.SetQuestCanvas(false);
+            NPCPos.NPC.questScript.interactionTrigger.gameObject.SetActive(false);
+            NPCPos.NPC.gameObject.SetActive(true);
         }
         SceneInstance<GameManager>.Instance.playerScript.PlayerInteractScript.ClearTriggerEvent();
         SceneInstance<GameManager>.Instance.playerScript.SetPlayerCanMove(false, true);
@@ -97,10 +97,10 @@ public class MusisiSideQuestSceneInstance : BaseStorySceneInstance
 
             SceneInstance<GameManager>.Instance.playerScript.TeleportPlayer(currCutscene.playerCutscenePos);
 
-            foreach (MultiNPCCutscenePos multiNPCCutsceneStuff in currCutscene.NPCPositions)
+            foreach (MultiNPCCutscenePos NPCPos in currCutscene.NPCPositions)
             {
-                multiNPCCutsceneStuff.NPC.transform.position = multiNPCCutsceneStuff.cutscenePos.position;
-                multiNPCCutsceneStuff.NPC.transform.rotation = multiNPCCutsceneStuff.cutscenePos.rotation;
+                NPCPos.NPC.transform.position = NPCPos.cutscenePos.position;
+                NPCPos.NPC.transform.rotation = NPCPos.cutscenePos.rotation;
             }
 
             currCutsceneDialogueIdx = 0;
@@ -180,14 +180,14 @@ public class MusisiSideQuestSceneInstance : BaseStorySceneInstance
             SceneInstance<GameManager>.Instance.playerScript.TeleportPlayer(currCutscene.playerDonePos);
             SceneInstance<GameManager>.Instance.playerScript.SetPlayerCanMove(true, true);
 
-            foreach (MultiNPCCutscenePos multiNPCCutsceneStuff in currCutscene.NPCPositions)
+            foreach (MultiNPCCutscenePos NPCPos in currCutscene.NPCPositions)
             {
-                multiNPCCutsceneStuff.NPC.transform.position = multiNPCCutsceneStuff.donePos.position;
-                multiNPCCutsceneStuff.NPC.transform.rotation = multiNPCCutsceneStuff.donePos.rotation;
-                if (startingQuestMultiNPCCutscenes.Contains(currCutscene) && multiNPCCutsceneStuff.isQuestNPC)
+                NPCPos.NPC.transform.position = NPCPos.donePos.position;
+                NPCPos.NPC.transform.rotation = NPCPos.donePos.rotation;
+                if (startingQuestMultiNPCCutscenes.Contains(currCutscene) && NPCPos.isQuestNPC)
                 {
-                    multiNPCCutsceneStuff.NPC.questScript.SetQuestCanvas(true);
-                    multiNPCCutsceneStuff.NPC.questScript.interactionTrigger.gameObject.SetActive(true);
+                    NPCPos.NPC.questScript.SetQuestCanvas(true);
+                    NPCPos.NPC.questScript.interactionTrigger.gameObject.SetActive(true);
                 }
             }
 

@@ -83,15 +83,15 @@ public class GajiSceneInstance : SceneInstance<GajiSceneInstance>
     private void Update()
     {
         if (!isAppOpened) return;
-        foreach (var karyawan in allGajiPanel)
+        foreach (var uiPanel in allGajiPanel)
         {
-            if (karyawan.isLocked) continue;
+            if (uiPanel.isLocked) continue;
 
-            var time = TimeSpan.FromSeconds(karyawan.karyawanScript.timerPay);
+            var time = TimeSpan.FromSeconds(uiPanel.karyawanScript.timerPay);
             if (time.Days >= 1)
-                karyawan.timerPayText.text = time.Days.ToString("00") + ":" + time.Hours.ToString("00") + ":" + time.Minutes.ToString("00") + ":" + time.Seconds.ToString("00");
+                uiPanel.timerPayText.text = time.Days.ToString("00") + ":" + time.Hours.ToString("00") + ":" + time.Minutes.ToString("00") + ":" + time.Seconds.ToString("00");
             else
-                karyawan.timerPayText.text = time.Hours.ToString("00") + ":" + time.Minutes.ToString("00") + ":" + time.Seconds.ToString("00");
+                uiPanel.timerPayText.text = time.Hours.ToString("00") + ":" + time.Minutes.ToString("00") + ":" + time.Seconds.ToString("00");
         }
     }
 }

@@ -119,7 +119,7 @@ public static partial class GameScene
                 l.waterItemData = new[] { WateringCan };
             });
             give.WhenGiveItem.AddListener(land.PlantingItem);
-            group.landGroupDatas[i] = new LandGroupData { landSystems = land };
+            group.landGroupDatas[i] = new LandGroupData { landSystem = land };
         }
         return group;
     }

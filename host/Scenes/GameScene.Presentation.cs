@@ -76,7 +76,7 @@ public static partial class GameScene
             Kit.Add<DelayedDestroy>(effect, d => { d.isDestroy = true; d.duration = 1f; });
         foreach (var group in new[] { FarmLand, FarmLand2 })
             foreach (var plot in group.landGroupDatas)
-                foreach (var particle in new[] { plot.landSystems.tanamParticle, plot.landSystems.siramParticle, plot.landSystems.panenParticle })
+                foreach (var particle in new[] { plot.landSystem.tanamParticle, plot.landSystem.siramParticle, plot.landSystem.panenParticle })
                     Kit.Add<DelayedDestroy>(particle.gameObject, d => d.duration = 1.5f);
 
         BuildDebugPanel();

@@ -6,7 +6,7 @@ using static GameScene;
 
 public class FarmTests : GameTest
 {
-    static LandSystem Plot(int i = 0) => FarmLand.landGroupDatas[i].landSystems;
+    static LandSystem Plot(int i = 0) => FarmLand.landGroupDatas[i].landSystem;
 
     static void Stand(Vector3 at)
     {
@@ -129,7 +129,7 @@ public class FarmTests : GameTest
         Assert.Equal("tomat-seed", plot.Land.seedID);
         Assert.True(plot.plantSystems[1].gameObject.activeSelf && !plot.plantSystems[0].gameObject.activeSelf);
 
-        var locked = FarmLand2.landGroupDatas[0].landSystems;
+        var locked = FarmLand2.landGroupDatas[0].landSystem;
         Assert.False(locked.gameObject.activeInHierarchy);
         Object.Destroy(seed);
         Run(0.1f);

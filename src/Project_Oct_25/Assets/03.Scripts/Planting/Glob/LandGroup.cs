@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class LandGroupData
 {
     [HideInInspector] public string id;
-    public LandSystem landSystems;
+    public LandSystem landSystem;
 }
 
 public class LandGroup : MonoBehaviour
@@ -28,26 +28,26 @@ public class LandGroup : MonoBehaviour
         foreach (var item in landGroupDatas)
         {
             Land landData = Singleton<OfflineDataManager>.Instance.LoadLand(item.id);
-            item.landSystems.LoadLandData(landData, item.id);
+            item.landSystem.LoadLandData(landData, item.id);
         }
     }
     
     public List<Land> GetUnlockLandData()
     {
-        List<Land> land = new List<Land>();
+        List<Land> lands = new List<Land>();
         foreach (var item in landGroupDatas)
         {
-            land.Add(item.landSystems.Land);
+            lands.Add(item.landSystem.Land);
         }
 
-        return land;
+        return lands;
     }
 
     public void RefillThirstAllPlant(float percent)
     {
         foreach (var item in landGroupDatas)
         {
-            item.landSystems.AddThirst(percent);
+            item.landSystem.AddThirst(percent);
         }
     }
 
@@ -56,7 +56,7 @@ public class LandGroup : MonoBehaviour
         bool available = false;
         foreach (var item in landGroupDatas)
         {
-            if (item.landSystems.State != PlantState.Empty)
+            if (item.landSystem.State != PlantState.Empty)
             {
                 available = true;
                 break;
